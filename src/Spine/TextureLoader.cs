@@ -1,0 +1,10 @@
+namespace Spine {
+	/// <summary>
+	/// Unload takes the texture as object, so implementers must cast it.
+	/// </summary>
+	public interface TextureLoader
+	{
+		void Load (AtlasPage page, string path);
+		void Unload (object texture);
+	}
+}
