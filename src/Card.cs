@@ -32,7 +32,8 @@ public class Card
         kHidden,
         kDisabled,
         kEnabled,
-        kInHandbag
+        kInHandbag,
+        kCoolingDown
     }
 
     public enum StateInGame

@@ -40,7 +40,7 @@ public class FadeUIGameObject : MonoBehaviour
         fadeUI.ResetIn(fadeInTime, showTime, callOnComplete, functionToCall);
     }
 
-    public static void Out(GameObject gameObject, float fadeOutTime, GameObject callOnComplete = null, string functionToCall = null)
+    public static void Out(GameObject gameObject, float fadeOutTime = 1f, GameObject callOnComplete = null, string functionToCall = null)
     {
         if (gameObject != null)
         {

@@ -119,7 +119,7 @@ public class GameLevelRuntime : MonoBehaviour {
 	{
 		for(int c = 0; c < columnsLength; c++)
 		{
-			if(columns[c].GetComponent<Column>().state != Column.State.Normal)
+			if(columns[c].GetComponent<Column>().state != Column.State.Fixed)
 			{
 				GameObject column = Instantiate(tutorialColumnColorsPrefab);
                 column.GetComponent<TutorialColumn>().Set(this, c, columns[c], false, false, false);

@@ -24,6 +24,7 @@ public class HandBagManager : MonoBehaviour
 			kDisabled = 0,
 			kEnabled  = 1,
 			kInUse    = 2,
+			kLocked   = kDisabled,
 		}
 
 		private State state_;

@@ -14,6 +14,7 @@ public class Item : MonoBehaviour {
         Star,
         Coin1,
 		Skull,
+		Hero,
 		LastElement
     }
 

@@ -191,7 +191,7 @@ public class SoundManager : MonoBehaviour {
     /// Final volume is the per-clip file volume times volume. A looping play replaces the source's
     /// clip, while a one-shot layers over it.
     /// </summary>
-    public static void PlayFX(SFX name,bool loop,float volume = 1,AudioSource source = null)
+    public static void PlayFX(SFX name,bool loop = false,float volume = 1,AudioSource source = null)
     {
         if(self != null)
         {

@@ -1208,7 +1208,7 @@ public class TutorialManager : MonoBehaviour {
 			
 
 			// Column in invalid state
-			if(col.GetComponent<Column>().state == Column.ColumnState.kDisabled)
+			if(col.GetComponent<Column>().state == Column.State.Fixed)
 			{
 				if(isFloatingTextEnabled())
 				{
@@ -1344,7 +1344,7 @@ public class TutorialManager : MonoBehaviour {
 	// ############################################################################
 	void SwitchColumnHelpers(int columnIndex, bool texture, bool arrow, bool chain)
 	{
-		if(GameLevelRuntime.self.state_ != Column.ColumnState.kDisabled)
+		if(GameLevelRuntime.self.state_ != GameLevelRuntime.State.Stop)
 		{
 			TutorialColumn column = GameLevelRuntime.self.columns[columnIndex].GetComponent<TutorialColumn>();
 			column.isColumnHelpTextureActive = texture;

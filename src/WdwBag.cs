@@ -126,7 +126,7 @@ public class WdwBag : MonoBehaviour {
 		unlockedCardsCount = 0;
 		for( int index = 0 ; index < cards.Length ; index ++ )
 		{
-			if( cards[index].state == Card.State.kDisabled || cards[index].state == Card.State.kLocked )
+			if( cards[index].state == Card.State.kDisabled || cards[index].state == Card.State.kHidden )
 			{
 				tuiCard = Object.Instantiate( pUIBagCard );
 				tuiCard.transform.SetParent(gScrollContainer.transform, false);
