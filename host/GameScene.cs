@@ -37,7 +37,7 @@ public partial class GameScene : SceneBuilder
 		canvas = Canvas("Canvas");
 
 		managers = Obj("Managers");
-		Add<LangManager>(managers);
+		Add<LangManager>(managers).eEditorCurrentLanguaje = SystemLanguage.English;
 		GameUpdater updater = Add<GameUpdater>(managers);
 		Add<CardManager>(managers).tBgGrey = Art("BgGrey");
 		Add<HandBagManager>(managers);

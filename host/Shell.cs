@@ -93,6 +93,9 @@ public class Shell
 			case "key":
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
 				break;
+			case "type":
+				Element(a[1]).GetComponent<InputField>().text = string.Join(" ", a.Skip(2));
+				break;
 			case "wait":
 				Wait(float.Parse(a[1], CultureInfo.InvariantCulture));
 				return !Quit;
@@ -159,7 +162,13 @@ public class Shell
 		{
 			return;
 		}
-		if (target != go)
+		// No exit when released over the pressed element or its child: the pointer never left it
+		bool inside = false;
+		for (Transform t = go == null ? null : go.transform; t != null; t = t.parent)
+		{
+			inside |= t == target.transform;
+		}
+		if (!inside)
 		{
 			Deliver<IPointerExitHandler>(target, h => h.OnPointerExit(Data()));
 		}
@@ -202,10 +211,13 @@ public class Shell
 	/// <summary>The active object named NAME, or whose path ends with NAME (Parent/Child).</summary>
 	public static GameObject Element(string name)
 	{
+		// NAME#N: the N-th (from 1, in creation order) of several elements of that name (copies of a prefab)
+		int hash = name.LastIndexOf('#'), n = hash > 0 ? int.Parse(name.Substring(hash + 1)) : 0;
+		name = hash > 0 ? name.Substring(0, hash) : name;
 		List<GameObject> found = EngineLoop.Objects.Where(o => o != null && o.activeInHierarchy && ("/" + PathOf(o)).EndsWith("/" + name)).ToList();
-		if (found.Count == 1)
+		if (n == 0 ? found.Count == 1 : n <= found.Count)
 		{
-			return found[0];
+			return found[Math.Max(n, 1) - 1];
 		}
 		if (found.Count == 0)
 		{
@@ -243,6 +255,8 @@ public class Shell
 		if (text != null && !string.IsNullOrEmpty(text.text))
 		{
 			sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+			Color c = text.color;
+			sb.Append(c.Equals(Color.white) ? "" : $" color={(int)(c.r * 255):X2}{(int)(c.g * 255):X2}{(int)(c.b * 255):X2}");
 		}
 		InputField field = t.GetComponent<InputField>();
 		if (field != null)
@@ -268,6 +282,10 @@ public class Shell
 		if (audio != null && audio.clip != null)
 		{
 			sb.Append(" audio=").Append(audio.clip.name).Append(audio.isPlaying ? " playing" : " stopped").Append(" vol=").Append(audio.volume.ToString("0.##", CultureInfo.InvariantCulture));
+		}
+		if (audio != null && audio.lastOneShot != null)
+		{
+			sb.Append(" oneshot=").Append(audio.lastOneShot.name);
 		}
 		if (!(t is RectTransform) && t.GetComponent<Camera>() == null && depth > 0 && t.GetComponent<Collider2D>() != null)
 		{

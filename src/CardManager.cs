@@ -163,7 +163,7 @@ public class CardManager : MonoBehaviour
         int rCurrentLevel = this.cards[rTypeIndex].level;
 
         // The rarity is used as a column index, so a card with rarity kNone would index -1 here.
-        if (rCurrentLevel == max_level_table_[rRarityIndex])
+        if (rCurrentLevel + 1 == max_level_table_[rRarityIndex])
         {
             return 0;
         }
@@ -192,7 +192,7 @@ public class CardManager : MonoBehaviour
         int rRarityIndex = (int)this.cards[rTypeIndex].rarity;
         int rCurrentLevel = this.cards[rTypeIndex].level;
 
-        if (rCurrentLevel == max_level_table_[rRarityIndex])
+        if (rCurrentLevel + 1 == max_level_table_[rRarityIndex])
         {
             return 0;
         }
@@ -215,7 +215,7 @@ public class CardManager : MonoBehaviour
         int rRarityIndex = (int)this.cards[rTypeIndex].rarity;
         int rCurrentLevel = this.cards[rTypeIndex].level;
 
-        if (rCurrentLevel == max_level_table_[rRarityIndex])
+        if (rCurrentLevel + 1 == max_level_table_[rRarityIndex])
         {
             return 0;
         }
@@ -228,7 +228,7 @@ public class CardManager : MonoBehaviour
         int rRarityIndex = (int)this.cards[rTypeIndex].rarity;
         int rCurrentLevel = this.cards[rTypeIndex].level;
 
-        if (rCurrentLevel == max_level_table_[rRarityIndex])
+        if (rCurrentLevel + 1 == max_level_table_[rRarityIndex])
         {
             return 0;
         }
@@ -257,7 +257,7 @@ public class CardManager : MonoBehaviour
         int rRarityIndex = (int)this.cards[rTypeIndex].rarity;
         int rCurrentLevel = this.cards[rTypeIndex].level;
 
-        if (rCurrentLevel == max_level_table_[rRarityIndex])
+        if (rCurrentLevel + 1 == max_level_table_[rRarityIndex])
         {
             return 0;
         }
@@ -272,7 +272,7 @@ public class CardManager : MonoBehaviour
         int rRarityIndex = (int)this.cards[rTypeIndex].rarity;
         int rCurrentLevel = this.cards[rTypeIndex].level;
 
-        if (rCurrentLevel == max_level_table_[rRarityIndex])
+        if (rCurrentLevel + 1 == max_level_table_[rRarityIndex])
         {
             return 0;
         }
@@ -315,8 +315,8 @@ public class CardManager : MonoBehaviour
 
     public bool CanBeUpgraded(Card.Type type)
     {
-        // A level equal to the rarity's max means the card is fully upgraded.
-        if (this.cards[(int)type].level == max_level_table_[(int)this.cards[(int)type].rarity])
+        // Levels count from zero, so level max - 1 (shown as max) means the card is fully upgraded.
+        if (this.cards[(int)type].level + 1 == max_level_table_[(int)this.cards[(int)type].rarity])
         {
             return false;
         }
@@ -325,7 +325,7 @@ public class CardManager : MonoBehaviour
 
     public bool Upgrade(Card.Type type)
     {
-        if (this.cards[(int)type].level == max_level_table_[(int)this.cards[(int)type].rarity])
+        if (this.cards[(int)type].level + 1 == max_level_table_[(int)this.cards[(int)type].rarity])
         {
             return false;
         }

@@ -624,6 +624,7 @@ public class FileManager : MonoBehaviour {
 				undoState.Dispose();
 			}
 		}
+		undoStates = new MemoryStream[undoStates.Length];
 		olderUndoState = 0;
 		currentUndoState = 0;
 		newerUndoState = 0;

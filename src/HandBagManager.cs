@@ -24,7 +24,6 @@ public class HandBagManager : MonoBehaviour
 			kDisabled = 0,
 			kEnabled  = 1,
 			kInUse    = 2,
-			kLocked   = kDisabled,
 		}
 
 		private State state_;

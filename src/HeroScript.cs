@@ -97,7 +97,7 @@ public class HeroScript : MonoBehaviour {
 					
 					GetComponent<Animator>().Play("character_jump",0,0f);
 					
-					if(CardManager.self.cards[0].state_in_game_ == Card.StateInGame.kWorking){
+					if(CardManager.self != null && CardManager.self.cards[0].state_in_game_ == Card.StateInGame.kWorking){
 						SoundManager.PlayFX(SoundManager.SFX.Jumper,false,1f);
 
 					}else{
@@ -145,7 +145,7 @@ public class HeroScript : MonoBehaviour {
 								}
 
 								GetComponent<Animator>().Play("character_jump",0,0f);
-								if(CardManager.self.cards[0].state_in_game_ == Card.StateInGame.kWorking){
+								if(CardManager.self != null && CardManager.self.cards[0].state_in_game_ == Card.StateInGame.kWorking){
 									SoundManager.PlayFX(SoundManager.SFX.Jumper,false,1f);
 
 								}else{
@@ -370,7 +370,7 @@ public class HeroScript : MonoBehaviour {
 				case Item.Types.Coin1:
 					collectedCoins++;
 					HUD.self.coinsCounter.text = ""+collectedCoins;
-					gameLevelRuntime.CollectedCoin();
+					if(gameLevelRuntime != null) gameLevelRuntime.CollectedCoin();
 					break;
 				case Item.Types.FireOfGod:
 					// A FireOfGod already marked taken still plays its collect effect in Activate
@@ -384,7 +384,7 @@ public class HeroScript : MonoBehaviour {
 		        	levelItem = collider.gameObject;
 			        break;
 				case Item.Types.CheckPoint:
-					gameLevelRuntime.GotCheckPoint(collider.gameObject);
+					if(gameLevelRuntime != null) gameLevelRuntime.GotCheckPoint(collider.gameObject);
 					break;
 
 				

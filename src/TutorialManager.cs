@@ -1637,7 +1637,7 @@ public class TutorialManager : MonoBehaviour {
 	/// </summary>
 	void StartMenuTutorials()
 	{
-		if(GameProgress.GetLastUnlockedLevel() >= (int)GameInterface.Level.kTutorial2 + 1 && HandBagManager.self.slots[2].state == HandBagManager.HandbagSlot.State.kLocked)
+		if(GameProgress.GetLastUnlockedLevel() >= (int)GameInterface.Level.kTutorial2 + 1 && HandBagManager.self.slots[2].state == HandBagManager.HandbagSlot.State.kDisabled)
 		{
 			mCurrentMenuTutorial = MenuTutorials.BagUnlocked;
 			ActivateMenuTutorials ();

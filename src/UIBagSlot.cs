@@ -38,7 +38,7 @@ public class UIBagSlot : MonoBehaviour {
 		Card card = mCard;
 		switch(mSlot.state)
 		{
-			case HandBagManager.HandbagSlot.State.kLocked:
+			case HandBagManager.HandbagSlot.State.kDisabled:
 				GetComponent<Image>().sprite = tBuySlotSprite;
 				uiBuyText.SetActive(true);
 				uiItemImage.gameObject.SetActive(false);

@@ -228,7 +228,7 @@ public class WdwBag : MonoBehaviour {
 					// Only unlocked slots animate, since only they accept the card.
 					for(int i=0; i<gSlots.Length; i++)
 					{
-						if(HandBagManager.self.slots[i].state != HandBagManager.HandbagSlot.State.kLocked)
+						if(HandBagManager.self.slots[i].state != HandBagManager.HandbagSlot.State.kDisabled)
 						{
 							gSlots[i].GetComponent<UIAnimationEffects>().enabled=true;
 							
@@ -252,7 +252,7 @@ public class WdwBag : MonoBehaviour {
 		{
 			case State.Normal:
 				// In Normal state a tap only matters on locked slots, opening the buy dialog.
-				if(HandBagManager.self.slots[btnIndex].state == HandBagManager.HandbagSlot.State.kLocked)
+				if(HandBagManager.self.slots[btnIndex].state == HandBagManager.HandbagSlot.State.kDisabled)
 				{
 					SoundManager.PlayFX( SoundManager.SFX.Click, false, 1f);
 					wdwBuySlot.SetActive(true);
@@ -274,7 +274,7 @@ public class WdwBag : MonoBehaviour {
 				}
 			break;
 			case State.UseCard:
-				if(HandBagManager.self.slots[btnIndex].state == HandBagManager.HandbagSlot.State.kLocked)
+				if(HandBagManager.self.slots[btnIndex].state == HandBagManager.HandbagSlot.State.kDisabled)
 					return;
 			
 				SoundManager.PlayFX( SoundManager.SFX.ApplyItem, false);
@@ -315,7 +315,7 @@ public class WdwBag : MonoBehaviour {
 	{
 		for(int i=0; i<gSlots.Length; i++)
 		{
-			if(HandBagManager.self.slots[i].state != HandBagManager.HandbagSlot.State.kLocked)
+			if(HandBagManager.self.slots[i].state != HandBagManager.HandbagSlot.State.kDisabled)
 			{
 				gSlots[i].GetComponent<UIAnimationEffects>().enabled = false;
 				

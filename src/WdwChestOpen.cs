@@ -71,7 +71,6 @@ public class WdwChestOpen : MonoBehaviour
 		}
 
 		GameNewMainMenu.self.NewsOnBag();
-		GameProgress.self.Save();
 		StartCoroutine(ShowContents());
 	}
 
@@ -114,6 +113,9 @@ public class WdwChestOpen : MonoBehaviour
 	IEnumerator ShowContents()
 	{
 		SoundManager.PlayFX(SoundManager.SFX.ArkOpen);
+		// Saved a frame later, once the caller has emptied the slot, restarted the chest or charged the gems.
+		yield return null;
+		GameProgress.self.Save();
 		for (int i = 0; i < mShown.Count; i++)
 		{
 			yield return new WaitForSeconds(kRevealTime);

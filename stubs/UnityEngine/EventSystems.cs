@@ -13,8 +13,16 @@ namespace UnityEngine.Events
 	public class UnityEvent
 	{
 		[NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
+		List<PersistentCall> calls = new List<PersistentCall>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
+		/// <summary>An inspector-set listener (as a scene or prefab file holds): Instantiate copies it, pointed at the copy.</summary>
+		public void AddPersistentListener(UnityAction call) { calls.Add(new PersistentCall { target = (Object)call.Target, method = call.Method.Name }); }
+		public void Invoke()
+		{
+			foreach (PersistentCall c in calls.ToArray()) ((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), c.target, c.method, false))();
+			foreach (UnityAction a in listeners.ToArray()) a();
+		}
+		[Serializable] class PersistentCall { public Object target; public string method; }
 	}
 }
 

@@ -348,7 +348,7 @@ namespace UnityEngine
 			switch (co.wait)
 			{
 				case float until: return Time.mTime >= until;
-				case WWW w: return w.isDone;
+				case WWW w: return w.WaitFrame();
 				case Coroutine c: return c.done;
 				default: return frame > co.frame;
 			}

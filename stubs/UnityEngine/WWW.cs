@@ -1,6 +1,7 @@
 // Stand-in for the engine's WWW and WWWForm: a real HTTP request (HttpClient) started by the constructor.
 // Not the engine. A URL without a scheme gets "http://"; when a game server is set (GAME_SERVER, host:port)
-// every request goes to it instead of the URL's host.
+// every request goes to it instead of the URL's host. A frame waiting on a request lasts up to its length in real
+// time, as the engine's frames do, so simulated time does not outrun the reply.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -10,9 +11,13 @@ namespace UnityEngine
 {
 	public sealed class WWWForm
 	{
-		internal readonly MultipartFormDataContent content = new MultipartFormDataContent();
-		public void AddField(string fieldName, string value) { content.Add(new StringContent(value ?? ""), fieldName); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { content.Add(new ByteArrayContent(contents), fieldName, fileName); }
+		readonly MultipartFormDataContent multipart = new MultipartFormDataContent();
+		readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+		bool files;
+		public void AddField(string fieldName, string value) { multipart.Add(new StringContent(value ?? ""), fieldName); fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { multipart.Add(new ByteArrayContent(contents), fieldName, fileName); files = true; }
+		/// <summary>As the engine sends it: url-encoded fields, or multipart/form-data once a file is added.</summary>
+		internal HttpContent content => files ? multipart : new FormUrlEncodedContent(fields);
 	}
 
 	public sealed class WWW
@@ -23,10 +28,11 @@ namespace UnityEngine
 		string mError;
 
 		public WWW(string url) : this(url, null) { }
-		/// <summary>GET, or POST of the form's fields and files as multipart/form-data.</summary>
+		/// <summary>GET, or POST of the form.</summary>
 		public WWW(string url, WWWForm form)
 		{
-			task = Run(Target(url), form);
+			string target = Target(url);
+			task = Task.Run(() => Run(target, form));
 		}
 
 		static string Target(string url)
@@ -57,6 +63,7 @@ namespace UnityEngine
 		}
 
 		public bool isDone => task.IsCompleted;
+		internal bool WaitFrame() => task.Wait(TimeSpan.FromSeconds(Time.unscaledDeltaTime));
 		public byte[] bytes => isDone ? mBytes : new byte[0];
 		public string text => isDone ? System.Text.Encoding.UTF8.GetString(mBytes) : "";
 		public string error => isDone ? mError : null;
