@@ -74,7 +74,7 @@ public partial class GameScene
 		cu.gProgressBar = ProgressBar(upgrade.transform, 0, -120);
 
 		// In the level HUD (shown by PlayHistoryLevel, so the slots are read again for each level): six card slots
-		GameObject hand = Ui("HandBagIngame", menu.uiHUD != null ? menu.uiHUD.transform : canvas, 0, -260);
+		GameObject hand = Ui("HandBagIngame", menu.uiHUD.transform, 0, -260);
 		hand.GetComponent<RectTransform>().sizeDelta = new Vector2(900, 120);
 		HandBagIngame hb = Add<HandBagIngame>(hand);
 		hb.tSlotEmpty = Art("SlotEmpty");

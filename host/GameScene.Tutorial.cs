@@ -19,9 +19,13 @@ public partial class GameScene
 		tm.gTtbox.gBtnOK = Text("TapToContinue", tm.gTtbox.transform).gameObject;
 		tm.gTutorialHand = Image("TutorialHand", tutorial.transform).gameObject;
 		Add<TutorialHand>(tm.gTutorialHand).gFingerShadow = Image("FingerShadow", tm.gTutorialHand.transform).gameObject;
+		Add<Animator>(Ui("Animation", tm.gTutorialHand.transform));
 		Button("BtnHand", tm.gTutorialHand.transform, tm.BtnHand);
 		tm.gTutorialHand.SetActive(false);
 		tm.gFloatingText = Ui("FloatingText", tutorial.transform, active: false);
 		Add<UIFloatingText>(tm.gFloatingText).ui_msg_text_ = Text("FloatingTextMsg", tm.gFloatingText.transform);
+		Add<Follow>(tm.gFloatingText);
+		// The ceiling columns lesson 0E puts over the level's columns
+		tm.pCeilColums = EngineLoop.MakePrefab(Drawn("CeilColumns"));
 	}
 }

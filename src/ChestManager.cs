@@ -32,6 +32,12 @@ public class ChestManager : MonoBehaviour
 	/// </summary>
 	void Update()
 	{
+		if (mFreeChest == null)
+		{
+			return;
+		}
+		// The free and skull chests give what the last unlocked country gives (the save keeps no country for them).
+		mFreeChest.mCountryObtained = mSkullChest.mCountryObtained = (GameProgress.Countrys)GameProgress.GetLastUnlockedCountry();
 		bool moved = MoveOn(mFreeChest, Chest.State.Regenerating, Chest.State.Unlocked);
 		if (MoveOn(mSkullChest, Chest.State.Regenerating, Chest.State.Locked))
 		{

@@ -1,10 +1,11 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
 using Xunit;
 
 public class BagTests
 {
-	static Card Card(Card.Type t) => CardManager.self.cards[(int)t];
+	static Card Of(Card.Type t) => CardManager.self.cards[(int)t];
 
 	/// <summary>Boots, unlocks levels 0..3, enables the cards given with that many collected and sets the gold, through
 	/// the game's members; then opens the bag.</summary>
@@ -17,8 +18,8 @@ public class BagTests
 		}
 		foreach (var c in cards)
 		{
-			Card(c.type).state = global::Card.State.kEnabled;
-			Card(c.type).collected = c.collected;
+			Of(c.type).state = Card.State.kEnabled;
+			Of(c.type).collected = c.collected;
 		}
 		GameProgress.self.gold = gold;
 		return p.Do("click BtnBag");
@@ -32,7 +33,7 @@ public class BagTests
 			Assert.True(Play.Active("WdwLocked"));
 			Assert.False(Play.Active("WdwScrollView"));
 		}
-		using (Play p = Bag(0, (global::Card.Type.kSlowMo, 1)))
+		using (Play p = Bag(0, (Card.Type.kSlowMo, 1)))
 		{
 			Assert.False(Play.Active("WdwLocked"));
 			Assert.Equal(21, Play.Find("ScrollContainer").transform.childCount - 1);
@@ -49,7 +50,7 @@ public class BagTests
 	[Fact]
 	public void CardInfoShowsTheTablesValues()
 	{
-		using (Play p = Bag(100, (global::Card.Type.kJumper, 1)))
+		using (Play p = Bag(100, (Card.Type.kJumper, 1)))
 		{
 			p.Do("click UIBagCard(Clone)#1", "click BtnInfo");
 			Assert.Equal("Jumper", Play.Text("CardInfo/Name"));
@@ -68,7 +69,7 @@ public class BagTests
 	public void UpgradeTakesTheGoldAndTheCardsAndIsSaved()
 	{
 		string data;
-		using (Play p = Bag(10, (global::Card.Type.kJumper, 3)))
+		using (Play p = Bag(10, (Card.Type.kJumper, 3)))
 		{
 			data = p.DataPath;
 			p.Do("click UIBagCard(Clone)#1", "click BtnInfo");
@@ -86,8 +87,8 @@ public class BagTests
 		}
 		using (Play p = new Play(dataPath: data).Do("wait 7"))
 		{
-			Assert.Equal(1, Card(global::Card.Type.kJumper).level);
-			Assert.Equal(1, Card(global::Card.Type.kJumper).collected);
+			Assert.Equal(1, Of(Card.Type.kJumper).level);
+			Assert.Equal(1, Of(Card.Type.kJumper).collected);
 			Assert.Equal(5, GameProgress.self.gold);
 		}
 	}
@@ -97,19 +98,19 @@ public class BagTests
 	[InlineData(100, 1)]
 	public void UpgradeIsRefusedWithoutTheGoldOrTheCards(int gold, int collected)
 	{
-		using (Play p = Bag(gold, (global::Card.Type.kJumper, collected)))
+		using (Play p = Bag(gold, (Card.Type.kJumper, collected)))
 		{
 			p.Do("click UIBagCard(Clone)#1", "click BtnInfo", "click BtnCardUpgrade", "wait 2");
 			Assert.False(Play.Active("WdwCardUpgrade"));
 			Assert.Equal(gold, GameProgress.self.gold);
-			Assert.Equal(0, Card(global::Card.Type.kJumper).level);
+			Assert.Equal(0, Of(Card.Type.kJumper).level);
 		}
 	}
 
 	[Fact]
 	public void SlotsAreBoughtForTheirPriceAndTakeACard()
 	{
-		using (Play p = Bag(20, (global::Card.Type.kJumper, 0)))
+		using (Play p = Bag(20, (Card.Type.kJumper, 0)))
 		{
 			p.Do("click BagSlot0");
 			Assert.Equal("X20", Play.Text("BtnConfirmBuySlotText"));
@@ -124,8 +125,8 @@ public class BagTests
 
 			p.Do("click UIBagCard(Clone)#1", "click BtnUse", "click BagSlot1", "click BagSlot0");
 			Assert.Equal(HandBagManager.HandbagSlot.State.kInUse, HandBagManager.self.slots[0].state);
-			Assert.Same(Card(global::Card.Type.kJumper), HandBagManager.self.slots[0].card);
-			Assert.Equal(global::Card.State.kInHandbag, Card(global::Card.Type.kJumper).state);
+			Assert.Same(Of(Card.Type.kJumper), HandBagManager.self.slots[0].card);
+			Assert.Equal(Card.State.kInHandbag, Of(Card.Type.kJumper).state);
 			Assert.Equal("power_ups_0", Play.Find("BagSlot0/ItemImage").GetComponent<Image>().sprite.name);
 			Assert.Equal(0, EngineLoop.ExceptionCount);
 		}
@@ -135,12 +136,12 @@ public class BagTests
 	[Fact]
 	public void ACardAtItsRaritysLastLevelCantBeUpgraded()
 	{
-		using (Play p = Bag(1000000, (global::Card.Type.kJumper, 100000)))
+		using (Play p = Bag(1000000, (Card.Type.kJumper, 100000)))
 		{
 			CardManager cm = CardManager.self;
-			foreach (global::Card.Type t in new[] { global::Card.Type.kJumper, global::Card.Type.kUnblocker, global::Card.Type.kSlowMo, global::Card.Type.kLeveller })
+			foreach (Card.Type t in new[] { Card.Type.kJumper, Card.Type.kUnblocker, Card.Type.kSlowMo, Card.Type.kLeveller })
 			{
-				Card(t).level = CardManager.max_level_table_[(int)Card(t).rarity] - 2;
+				Of(t).level = CardManager.max_level_table_[(int)Of(t).rarity] - 2;
 				Assert.True(cm.GetGoldNextLevel(t) > 0 && cm.GetRequiredUpgradeCards(t) > 0 && cm.GetDurationNextLevel(t) > 0);
 				Assert.True(cm.Upgrade(t));
 				Assert.False(cm.CanBeUpgraded(t));
@@ -150,6 +151,70 @@ public class BagTests
 			p.Do("click BtnStory", "click BtnBag", "click UIBagCard(Clone)#1", "click BtnInfo", "click BtnCardUpgrade");
 			Assert.Equal("Level 12", Play.Text("CardInfo/Level"));
 			Assert.False(Play.Active("WdwCardUpgrade"));
+			Assert.Equal(0, EngineLoop.ExceptionCount);
+		}
+	}
+
+	/// <summary>Level 9 (its column 12 movable) with four cards in the hand bag: each drag out of a slot starts one.</summary>
+	[Fact]
+	public void ADraggedCardActsForItsDurationThenCoolsDown()
+	{
+		string data;
+		using (Play p = new Play().Do("wait 7"))
+		{
+			data = p.DataPath;
+			for (int i = 0; i <= 9; i++)
+			{
+				GameProgress.self.userWorld[i].locked = false;
+			}
+			Card.Type[] types = { Card.Type.kJumper, Card.Type.kSlowMo, Card.Type.kUnblocker, Card.Type.kLeveller };
+			for (int i = 0; i < 4; i++)
+			{
+				Of(types[i]).state = Card.State.kInHandbag;
+				HandBagManager.self.slots[i].state = HandBagManager.HandbagSlot.State.kInUse;
+				HandBagManager.self.slots[i].card = Of(types[i]);
+			}
+			GameProgress.self.Save();
+		}
+		using (Play p = new Play(dataPath: data).Do("wait 7", "click BtnPlay", "wait 0.5"))
+		{
+			HeroScript hero = HeroScript.self;
+			float impulse = hero.jumpImpulseBase;
+			p.Do("down IngameSlot0", "up 576 400");
+			Assert.Equal(2 * impulse, hero.jumpImpulseBase);
+			Assert.True(hero.gFeetParticles.activeSelf);
+			Assert.Equal("2", Play.Text("IngameSlot0/Timer"));
+			p.Do("wait 2.1");
+			Assert.Equal(impulse, hero.jumpImpulseBase);
+			Assert.False(hero.gFeetParticles.activeSelf);
+			Assert.Equal("SlotCooldown", Play.Find("IngameSlot0").GetComponent<Image>().sprite.name);
+
+			p.Do("down IngameSlot1", "up 576 400");
+			Assert.True(Camera.main.GetComponent<Grayscale>().enabled);
+			Assert.Equal(CameraRuntime.State.Stop, CameraRuntime.self.state);
+			Assert.False(SoundManager.self.gMusicPlayer.isPlaying);
+			p.Do("wait 3.1");
+			Assert.False(Camera.main.GetComponent<Grayscale>().enabled);
+			Assert.True(SoundManager.self.gMusicPlayer.isPlaying);
+
+			// The leveller brings column 12 (at 5.2) to the camera's height; then a tap sends it down until it is
+			// blocked at the bottom, and the unblocker lifts it back
+			Column c12 = GameLevelRuntime.self.columns[12].GetComponent<Column>();
+			p.Do("wait 3", "down IngameSlot3", "up 576 400", "wait 5.1");
+			Assert.Equal(3.6f, c12.transform.position.y, 1);
+			Vector3 at = Camera.main.WorldToScreenPoint(c12.transform.position + new Vector3(0.52f, -1, 0));
+			p.Do("tap " + (int)at.x + " " + (int)at.y, "wait 4");
+			Assert.True(c12.isAnchored());
+			p.Do("down IngameSlot2", "up 576 400", "wait 10.1");
+			Assert.Equal(Column.State.Waiting, c12.state);
+			Assert.Equal(3.6f, c12.transform.position.y, 1);
+
+			// The jumper's cooldown (60 s) runs from its activation
+			Assert.Equal(Card.StateInGame.kCoolDown, Of(Card.Type.kJumper).state_in_game_);
+			p.Do("wait 33");
+			Assert.Equal(Card.StateInGame.kReady, Of(Card.Type.kJumper).state_in_game_);
+			Assert.Equal("BgGreen", Play.Find("IngameSlot0").GetComponent<Image>().sprite.name);
+			Assert.Equal(Card.StateInGame.kCoolDown, Of(Card.Type.kSlowMo).state_in_game_);
 			Assert.Equal(0, EngineLoop.ExceptionCount);
 		}
 	}

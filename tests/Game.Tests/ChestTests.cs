@@ -87,7 +87,7 @@ public class ChestTests
 		using Play p = Boot(8);
 		Assert.Equal("Open\nnow", Play.Text("BtnClickFreeArk/StatusAnim/Status"));
 		p.Do("click BtnClickFreeArk", "wait 1.1");
-		Assert.True(Play.Active("WdwChestOpen"));
+		Assert.InRange(Number("OpenGold"), 40, 80);
 		Assert.Equal(Chest.State.Regenerating, ChestManager.self.mFreeChest.mState);
 		Assert.StartsWith("<size=22>Next in</size>\n3<size=22>H</size> 59", Play.Text("BtnClickFreeArk/StatusAnim/Status"));
 		p.Do("click BtnClickFreeArk");
@@ -206,12 +206,13 @@ public class ChestTests
 	}
 
 	[Fact]
-	public void StarsUnlockTheSkullChest()
+	public void StarsWonInLevelsUnlockTheSkullChest()
 	{
+		// Level 8 won with its 3 stars: its chest goes into the pile, its stars fly from its map dot into the skull bar
 		using Play p = Boot(8);
 		Assert.Equal("0/10", Play.Text("SkullBarText"));
-		ChestManager.self.AddStarsToSkullChest(3, 8);
-		p.Do("click BtnStore", "click BtnStory", "wait 0.6");
+		p.Do(LevelTests.TapDot(8), "wait 1", "click BtnPlay", "wait 23", "click BtnContinue", "wait 0.7");
+		Assert.Equal("ChestWood", Play.Find("BtnClickPileChest0/ChestAnim/Chest").GetComponent<Image>().sprite.name);
 		Assert.True(Play.Active("BtnClickSkullArk/SkullChestStar(Clone)"));
 		p.Do("wait 3");
 		Assert.Equal("3/10", Play.Text("SkullBarText"));

@@ -92,4 +92,28 @@ public class ServerTests : IDisposable
 			Assert.Equal(0, EngineLoop.ExceptionCount);
 		}
 	}
+
+	[Fact]
+	public void PublishSendsTheLoadedLevelWhichTheServerKeepsUnderItsName()
+	{
+		using (Play p = Boot("1.0", editor: true))
+		{
+			p.Do("click LevTutorial01", "click BtnLoad", "click OnBtnSaveLoad", "click BtnPublish", "wait 0.5");
+			Assert.Contains("Level upload completed - published LevTutorial01", p.Log.ToString());
+			Assert.True(new FileInfo(Path.Combine(levels, "LevTutorial01.bytes")).Length > 0);
+			Assert.False(Play.Active("ActivityIndicator"));
+		}
+	}
+
+	[Fact]
+	public void APublishTheServerRefusesIsLoggedAndTheIndicatorGoesOff()
+	{
+		using (Play p = Boot("1.0", editor: true))
+		{
+			p.Do("click BtnPublish", "wait 0.5");
+			Assert.Contains("[Error] 400 Bad Request a level needs a name and its data", p.Log.ToString());
+			Assert.False(Play.Active("ActivityIndicator"));
+			Assert.Empty(Directory.GetFiles(levels));
+		}
+	}
 }
