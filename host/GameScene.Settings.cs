@@ -19,6 +19,9 @@ public partial class GameScene
 		WdwSettings s = Add<WdwSettings>(menu.wdwSettings);
 		s.tGreenBtn = Art("GreenBtn");
 		s.tPinkBtn = Art("PinkBtn");
+		Textt title = Ui("SettingsTitle", w, 0, 220).AddComponent<Textt>();
+		title.enableTranslation = true;
+		title.langKeyword = "SETTINGS";
 		s.gMusicBtn = Button("BtnMusic", w, s.BtnMusic, 0, 100);
 		s.gMusicText = Label(s.gMusicBtn);
 		s.gFXBtn = Button("BtnFx", w, s.BtnFx, 0, 0);

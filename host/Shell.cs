@@ -56,8 +56,11 @@ public class Shell
 			switch (a[0])
 			{
 			case "click":
-				Press(Element(a[1]));
-				Release(Element(a[1]));
+				// Down and up in frames of their own, as a finger's: the frame of the up (the click) sees no down
+				GameObject e = Element(a[1]);
+				Press(e);
+				Frame();
+				Release(e);
 				break;
 			case "tap":
 				Input.SetMousePosition(Point(a, 1));

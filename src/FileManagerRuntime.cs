@@ -51,7 +51,7 @@ public class FileManagerRuntime : MonoBehaviour
 		GameLevelRuntime level = GameLevelRuntime.self;
 		for (int k = 0; k < level.columnsLength; k++)
 		{
-			Destroy(level.columns[k]);
+			DestroyImmediate(level.columns[k]);
 		}
 		for (int k = 0; k < level.decorationsLength; k++)
 		{

@@ -183,7 +183,7 @@ public class SoundManager : MonoBehaviour {
     {
         while (go.GetComponent<MyTween>() != null)
         {
-            Destroy(go.GetComponent<MyTween>());
+            DestroyImmediate(go.GetComponent<MyTween>());
         }
     }
 

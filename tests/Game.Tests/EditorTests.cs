@@ -13,7 +13,7 @@ public class EditorTests
 
 	Play Editor(int columns = 20)
 	{
-		dir = Directory.CreateTempSubdirectory("editor-test").FullName;
+		dir = Play.NewTemp("editor");
 		string res = Path.Combine(Play.Root, "Assets", "Resources");
 		foreach (string f in Directory.GetFiles(res, "*", SearchOption.AllDirectories).Where(f => !f.Contains("/levels/")))
 		{

@@ -11,6 +11,7 @@ using Xunit;
 public class Play : IDisposable
 {
 	public static readonly string Root = FindRoot();
+	static readonly string temp = TempRoot();
 	public readonly string DataPath;
 	public readonly StringWriter Log = new StringWriter();
 	public readonly Shell Shell;
@@ -18,13 +19,13 @@ public class Play : IDisposable
 
 	public Play(bool editor = false, string dataPath = null, bool isEditor = false, string workDir = null)
 	{
-		DataPath = dataPath ?? Directory.CreateTempSubdirectory("game-test").FullName;
+		DataPath = dataPath ?? NewTemp("game");
 		Directory.SetCurrentDirectory(workDir ?? Root);
 		Console.SetOut(Log);
 		Shell = new Shell(editor ? (Action)EditorScene.Build : GameScene.Build, Log, () =>
 		{
 			Application.persistentDataPath = DataPath;
-			Application.temporaryCachePath = DataPath;
+			Application.temporaryCachePath = DataPath + "/";
 			Application.isEditor = isEditor;
 		});
 	}
@@ -65,6 +66,19 @@ public class Play : IDisposable
 	public void Dispose()
 	{
 		Console.SetOut(console);
+	}
+
+	/// <summary>A new folder under the run's temporary folder, which goes when the run ends.</summary>
+	public static string NewTemp(string name)
+	{
+		return Directory.CreateDirectory(Path.Combine(temp, name + Guid.NewGuid().ToString("N"))).FullName;
+	}
+
+	static string TempRoot()
+	{
+		string dir = Directory.CreateTempSubdirectory("game-tests").FullName;
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(dir, true);
+		return dir;
 	}
 
 	static string FindRoot()

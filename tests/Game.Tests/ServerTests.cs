@@ -9,7 +9,7 @@ using Xunit;
 /// the challenge's level list, the editor's publish.</summary>
 public class ServerTests : IDisposable
 {
-	readonly string levels = Directory.CreateTempSubdirectory("levels").FullName;
+	readonly string levels = Play.NewTemp("levels");
 	readonly StringWriter serverLog = new StringWriter();
 	GameServer server;
 

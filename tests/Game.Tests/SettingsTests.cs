@@ -52,6 +52,7 @@ public class SettingsTests
 			Assert.False(Play.Active("WdwLang"));
 			Assert.Equal("Música: ON", Play.Text("BtnMusicText"));
 			Assert.Equal("Español", Play.Text("BtnLangText"));
+			Assert.Equal("Ajustes", Play.Text("SettingsTitle"));
 			GameProgress.self.Save();
 		}
 		using (Play p = new Play(dataPath: data))
@@ -61,22 +62,30 @@ public class SettingsTests
 			p.Do("click BtnSettings", "click BtnLang", "click BtnEnglish", "wait 1");
 			Assert.Equal("Sound: ON", Play.Text("BtnFxText"));
 			Assert.Equal("English", Play.Text("BtnLangText"));
+			Assert.Equal("Settings", Play.Text("SettingsTitle"));
 			Assert.Equal(0, EngineLoop.ExceptionCount);
 		}
 	}
 
 	[Fact]
-	public void MenuSongPlaysAndClicksPlayEffects()
+	public void MenuAndLevelSongsPlayAndClicksPickUpsAndDeathPlayEffects()
 	{
-		using (Play p = new Play())
+		using (Play p = LevelTests.Boot(9))
 		{
-			p.Do("wait 7");
-			AudioSource music = SoundManager.self.gMusicPlayer;
+			AudioSource music = SoundManager.self.gMusicPlayer, fx = SoundManager.self.gSFXPlayer;
 			Assert.Equal("Menu", music.clip.name);
 			Assert.True(music.isPlaying);
-			p.Do("click BtnSettings", "click BtnClose");
-			Assert.Equal("Click-1", SoundManager.self.gSFXPlayer.lastOneShot.name);
-			Assert.Equal(1f, SoundManager.self.gSFXPlayer.lastOneShotVolume);
+			Assert.Equal("Click-1", fx.lastOneShot.name);
+			p.Do(LevelTests.TapDot(9), "wait 1", "click BtnPlay", "wait 2");
+			Assert.Equal("Egypt1", music.clip.name);
+			Assert.True(music.isPlaying);
+			Assert.Equal("1", Play.Text("CoinsCounter"));
+			Assert.Equal("Coin01-1", fx.lastOneShot.name);
+			p.Do("wait 20");
+			Assert.Equal(HeroScript.State.Dead, HeroScript.self.state);
+			Assert.Equal("Dead-1", fx.lastOneShot.name);
+			Assert.Equal(0f, music.volume);
+			Assert.Equal(0, EngineLoop.ExceptionCount);
 		}
 	}
 }
