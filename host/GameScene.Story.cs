@@ -22,7 +22,7 @@ public partial class GameScene
 			story.gStars[i] = Image("Star" + i, page, -60 + 60 * i, 0).gameObject;
 		}
 		Button("BtnPlay", page, story.BtnPlay, 0, -90);
-		story.gLuckyFace = Image("LuckyFace", w, -420, -200).gameObject;
+		story.gLuckyFace = Image("HeroFace", w, -420, -200).gameObject;
 		story.wdwArkSlotsFull = Ui("WdwArkSlotsFull", w, active: false);
 		Text("SlotsFullText", story.wdwArkSlotsFull.transform, "", 0, 60);
 		Button("BtnPlayConfirm", story.wdwArkSlotsFull.transform, story.BtnPlayConfirm, -80);
