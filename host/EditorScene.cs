@@ -38,51 +38,18 @@ public partial class EditorScene : SceneBuilder
 		editor.decorationsContainer = Obj("Decorations", level);
 		editor.itemsContainer = Obj("Items", level);
 		editor.itemsContainer.transform.localPosition = new Vector3(0, 0, -1);
-		GameObject column = Obj("Column");
-		Add<Column>(column);
-		Add<Rigidbody2D>(column).isKinematic = true;
-		BoxCollider2D box = Add<BoxCollider2D>(column);
-		box.size = new Vector2(GEditor.gridSize, 7.68f);
-		box.offset = new Vector2(0.52f, -3.84f);
-		Add<SpriteRenderer>(Obj("Up", column.transform, 0.52f, -0.5f));
-		Add<SpriteRenderer>(Obj("Down", column.transform, 0.52f, -4f));
-		editor.prefabColumn = Prefab(column, "Column");
-		GameObject itemGo = Obj("Item");
-		Add<SpriteRenderer>(itemGo);
-		CircleCollider2D itemCollider = Add<CircleCollider2D>(itemGo);
-		itemCollider.isTrigger = true;
-		itemCollider.radius = 0.3f;
-		Item item = Add<Item>(itemGo);
-		item.fxCollectBlue = item.fxCollectYellow = Prefab(Obj("FxCollect"), "Untagged");
-		editor.prefabItem = Prefab(itemGo, "Item");
-		GameObject decoration = Obj("Decoration");
-		Add<SpriteRenderer>(decoration);
-		Add<Decoration>(decoration);
-		editor.prefabDecoration = Prefab(decoration, "Untagged");
+		editor.prefabColumn = EngineLoop.MakePrefab(ColumnObject<Column>());
+		editor.prefabItem = ItemPrefab();
+		editor.prefabDecoration = EngineLoop.MakePrefab(Add<Decoration>(Drawn("Decoration")).gameObject);
 		editor.prefabSelectionIndicator = Prefab(Ui("SelectionIndicator", null), "SelectionIndicator");
 		editor.prefabSelectionIndicatorCircle = Prefab(Ui("SelectionIndicatorCircle", null), "SelectionIndicator");
 
 		// The hero (as the game's) waits out of sight in state Stop (items' trigger messages read HeroScript.self)
-		editor.hero = Obj("Hero", level, -10, 0);
+		editor.hero = Hero(level, -10, 0);
 		camRuntime.hero = editor.hero;
-		Add<HeroScript>(editor.hero).jumpImpulseBase = 4;
-		Add<Animator>(editor.hero);
-		Add<SpriteRenderer>(editor.hero);
-		Add<Rigidbody2D>(editor.hero).constraints = RigidbodyConstraints2D.FreezeRotation;
-		BoxCollider2D body = Add<BoxCollider2D>(editor.hero);
-		body.size = new Vector2(0.5f, 1f);
-		body.offset = new Vector2(0, -0.31f);
-		GameObject jump = Obj("JumpTrigger", editor.hero.transform, 0.35f, -0.2f);
-		BoxCollider2D jumpBox = Add<BoxCollider2D>(jump);
-		jumpBox.isTrigger = true;
-		jumpBox.size = new Vector2(0.2f, 0.4f);
-		TriggerEventLinker2D linker = Add<TriggerEventLinker2D>(jump);
-		linker.onTriggerEnterObject = linker.onTriggerExitObject = editor.hero;
-		linker.onTriggerEnterFunction = "JumpTriggerEnter";
-		linker.onTriggerExitFunction = "JumpTriggerExit";
 
 		Transform canvas = Canvas("Canvas");
-		BuildHud(editor, canvas);
+		editor.hUD = Hud(canvas);
 		Transform bar = Ui("MenuBar", canvas, 0, 290).transform;
 		editor.uiMenuBar = bar.gameObject;
 		Button("OnBtnSaveLoad", bar, editor.OnBtnSaveLoad, -420);
@@ -120,16 +87,6 @@ public partial class EditorScene : SceneBuilder
 	{
 		go.tag = tag;
 		return EngineLoop.MakePrefab(go);
-	}
-
-	static void BuildHud(GEditor editor, Transform canvas)
-	{
-		editor.hUD = Ui("HUD", canvas, active: false);
-		HUD hud = Add<HUD>(editor.hUD);
-		hud.coinsCounter = Text("CoinsCounter", editor.hUD.transform, "0", -400, 280);
-		hud.fireOfGodCounter = Text("FireOfGodCounter", editor.hUD.transform, "0", -300, 280);
-		hud.progressBarPoint = Image("ProgressBarPoint", Ui("ProgressBar", editor.hUD.transform, -250, 240).transform);
-		hud.progressBarPointDefaultSprite = Art("ProgressBarPointDefault");
 	}
 
 	static void BuildArtSelector(GEditor editor, Transform canvas)

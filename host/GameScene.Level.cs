@@ -29,14 +29,7 @@ public partial class GameScene
 		tc.gTutorialChain = Image("TutorialChain", tc.transform).gameObject;
 		level.tutorialColumnColorsPrefab = EngineLoop.MakePrefab(tc.gameObject);
 
-		GameObject item = Drawn("Item");
-		CircleCollider2D itemCollider = Add<CircleCollider2D>(item);
-		itemCollider.isTrigger = true;
-		itemCollider.radius = 0.3f;
-		Item it = Add<Item>(item);
-		it.fxCollectBlue = EngineLoop.MakePrefab(Add<DestroyOnAnimationCompleted>(Drawn("FxCollectBlue")).gameObject);
-		it.fxCollectYellow = EngineLoop.MakePrefab(Add<DestroyOnAnimationCompleted>(Drawn("FxCollectYellow")).gameObject);
-		level.prefabItem = EngineLoop.MakePrefab(item);
+		level.prefabItem = ItemPrefab();
 		level.prefabDecoration = EngineLoop.MakePrefab(Add<Decoration>(Drawn("Decoration")).gameObject);
 
 		GameObject sign = Obj("CheckPointSign");
@@ -52,26 +45,9 @@ public partial class GameScene
 		s.gTitleCP.SetActive(false);
 		level.pSignCheckPoint = EngineLoop.MakePrefab(sign);
 
-		// The hero: its body's feet at its pivot - 0.81 (it stands at column top + 0.81), clear of its rays' starts
-		// (x - 0.15 and x + 0.5 at the feet), and wider than its ground ray (to x + 0.42), which so sees only columns
-		// under it. It climbs a step up to about 1.6 high; the jump trigger, ahead above its head, sees a higher one.
-		GameObject hero = Drawn("Hero", null, -5, 1.5f);
+		GameObject hero = Hero(null, -5, 1.5f);
 		level.hero = hero;
-		HeroScript h = Add<HeroScript>(hero);
-		h.jumpImpulseBase = 5;
-		Add<Animator>(hero);
-		Add<Rigidbody2D>(hero).constraints = RigidbodyConstraints2D.FreezeRotation;
-		BoxCollider2D body = Add<BoxCollider2D>(hero);
-		body.size = new Vector2(0.9f, 1f);
-		body.offset = new Vector2(0, -0.31f);
-		GameObject jump = Obj("JumpTrigger", hero.transform, 0.56f, 1.14f);
-		BoxCollider2D jumpBox = Add<BoxCollider2D>(jump);
-		jumpBox.isTrigger = true;
-		jumpBox.size = new Vector2(0.2f, 0.2f);
-		TriggerEventLinker2D link = Add<TriggerEventLinker2D>(jump);
-		link.onTriggerEnterObject = link.onTriggerExitObject = hero;
-		link.onTriggerEnterFunction = "JumpTriggerEnter";
-		link.onTriggerExitFunction = "JumpTriggerExit";
+		HeroScript h = hero.GetComponent<HeroScript>();
 		h.gFeetParticles = Drawn("FeetParticles", hero.transform, 0, -0.8f);
 		h.gFeetParticles.SetActive(false);
 		h.gUIDeadAnimation = Image("DeadAnimation", canvas).gameObject;
@@ -86,13 +62,8 @@ public partial class GameScene
 		DeadZone("DeadRight", 9.4f, 0, 1, 30);
 		DeadZone("DeadTop", 0, 6, 30, 1);
 
-		menu.uiHUD = Ui("HUD", canvas, active: false);
+		menu.uiHUD = Hud(canvas);
 		Transform hudT = menu.uiHUD.transform;
-		HUD hud = Add<HUD>(menu.uiHUD);
-		hud.coinsCounter = Text("CoinsCounter", hudT, "0", -450, 280);
-		hud.fireOfGodCounter = Text("FireOfGodCounter", hudT, "0", -350, 280);
-		hud.progressBarPoint = Image("ProgressBarPoint", Ui("ProgressBar", hudT, -250, 280).transform);
-		hud.progressBarPointDefaultSprite = Art("ProgressBarPoint");
 		Button("BtnPause", hudT, menu.BtnPause, 520, 280);
 
 		menu.uiPauseMenu = Ui("WdwPauseMenu", canvas, active: false);
@@ -125,21 +96,6 @@ public partial class GameScene
 		e.gTitle.gTitleBar = Ui("TitleBar", e.gTitle.transform);
 		e.gTitle.gUpperText = Text("EndTitleText", e.gTitle.gTitleBar.transform);
 		Button("BtnContinue", end.transform, e.BtnContinue, 0, -150);
-	}
-
-	/// <summary>A level column: pivot at its top-left, the body hanging 7.68 below; moved by velocity, never pushed.</summary>
-	static GameObject ColumnObject<T>() where T : Column
-	{
-		GameObject go = Obj("Column");
-		go.tag = "Column";
-		Drawn("Up", go.transform, 0.52f, -0.5f);
-		Drawn("Down", go.transform, 0.52f, -4f);
-		Add<Rigidbody2D>(go).isKinematic = true;
-		BoxCollider2D box = Add<BoxCollider2D>(go);
-		box.size = new Vector2(1.04f, 7.68f);
-		box.offset = new Vector2(0.52f, -3.84f);
-		Add<T>(go);
-		return go;
 	}
 
 	/// <summary>A trigger the hero dies in, carried by the camera.</summary>

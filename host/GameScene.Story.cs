@@ -60,12 +60,4 @@ public partial class GameScene
 		c.gNext = Text("NextText", Ui("Next", clouds.transform, 2).transform);
 		map.pMapClouds = EngineLoop.MakePrefab(clouds);
 	}
-
-	/// <summary>A world object drawn by a SpriteRenderer (its sprite set by the code, or blank).</summary>
-	static GameObject Drawn(string name, Transform parent = null, float x = 0, float y = 0)
-	{
-		GameObject go = Obj(name, parent, x, y);
-		go.AddComponent<SpriteRenderer>();
-		return go;
-	}
 }
