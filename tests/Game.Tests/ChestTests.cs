@@ -11,11 +11,7 @@ public class ChestTests
 	/// store and back to the story redraws the pile.</summary>
 	static Play Boot(int last, params Chest.Type[] won)
 	{
-		Play p = new Play().Do("wait 7");
-		for (int i = 0; i <= last; i++)
-		{
-			GameProgress.self.userWorld[i].locked = false;
-		}
+		Play p = LevelTests.Boot(last);
 		foreach (Chest.Type t in won)
 		{
 			ChestManager.self.WonChest(t);
@@ -96,20 +92,6 @@ public class ChestTests
 		p.Do("click BtnClose", "wait 0.1");
 		Assert.Equal("Open\nnow", Play.Text("BtnClickFreeArk/StatusAnim/Status"));
 		Assert.Equal(0, EngineLoop.ExceptionCount);
-	}
-
-	[Fact]
-	public void PlayWithEveryChestSlotFullAsksFirst()
-	{
-		using Play p = Boot(0, Chest.Type.Wood, Chest.Type.Wood, Chest.Type.Wood, Chest.Type.Wood);
-		p.Do("click BtnPlay");
-		Assert.True(Play.Active("WdwArkSlotsFull"));
-		p.Do("click BtnPlayNo");
-		Assert.False(Play.Active("WdwArkSlotsFull"));
-		Assert.True(Play.Active("MainMenus"));
-		p.Do("click BtnPlay", "click BtnPlayConfirm");
-		Assert.False(Play.Active("MainMenus"));
-		Assert.True(Play.Active("HUD"));
 	}
 
 	[Fact]

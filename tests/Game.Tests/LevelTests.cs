@@ -30,7 +30,7 @@ public class LevelTests
 	internal static string TapDot(int level) => Tap(MapGenerator.self.mLevelDots[level].transform.position);
 
 	/// <summary>A tap on column k's body, below the items and the hero (notes/levels.md).</summary>
-	static string TapColumn(int k) => Tap(new Vector3(Level.columns[k].transform.position.x + 0.52f, 0.14f, 0));
+	internal static string TapColumn(int k) => Tap(new Vector3(Level.columns[k].transform.position.x + 0.52f, 0.14f, 0));
 
 	/// <summary>Picks the level's dot on the map and, once the map has glided to it, plays it.</summary>
 	static Play Start(int level, int gems = 1) => Boot(level, gems).Do(TapDot(level), "wait 1", "click BtnPlay");

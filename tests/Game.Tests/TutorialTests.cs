@@ -30,9 +30,6 @@ public class TutorialTests
 
 	static Play Hand(Play p) => Until(p, () => Play.Active("TutorialHand"));
 
-	/// <summary>A tap on column k's body, below the items and the hero.</summary>
-	static string TapColumn(int k) => LevelTests.Tap(new Vector3(Level.columns[k].transform.position.x + 0.52f, 0.14f, 0));
-
 	static string Floating() => Play.Text("FloatingTextMsg");
 
 	[Fact]
@@ -42,31 +39,31 @@ public class TutorialTests
 		{
 			Assert.Equal("First lesson: the pillars move when you touch them.", Read(p));
 			Read(p);
-			Hand(p).Do(TapColumn(6));
+			Hand(p).Do(LevelTests.TapColumn(6));
 			Assert.Equal(Column.State.Dropping, Col(6).state);
 			Assert.Equal("The pillar on the left is lower. Bring this one down to its height.", Read(p));
 			Assert.Equal("Now the explorer can go ahead.", Read(p));
 			Assert.InRange(Col(6).transform.position.y, 2.3f, 2.5f);
 			Read(p);
-			Hand(p).Do(TapColumn(9));
+			Hand(p).Do(LevelTests.TapColumn(9));
 			Assert.Equal("The pillar on the left is higher. Raise this one to its height.", Read(p));
 			Assert.Equal("Now try with two columns.", Read(p));
 			Read(p);
-			Hand(p).Do(TapColumn(12));
-			Hand(p).Do(TapColumn(13));
+			Hand(p).Do(LevelTests.TapColumn(12));
+			Hand(p).Do(LevelTests.TapColumn(13));
 			Assert.Equal("Second lesson: coins.", Read(p));
 			Read(p);
-			Hand(p).Do(TapColumn(16));
+			Hand(p).Do(LevelTests.TapColumn(16));
 			Read(p);
-			Hand(p).Do(TapColumn(16));
+			Hand(p).Do(LevelTests.TapColumn(16));
 			Assert.Equal("You found a coin!", Read(p));
 			Assert.InRange(Col(16).transform.position.y, 1.3f, 1.4f);
-			Hand(p).Do(TapColumn(16));
+			Hand(p).Do(LevelTests.TapColumn(16));
 			Assert.Equal("Collect the fires of god on the way.", Read(p));
 			Assert.True(Play.Active("CeilColumns(Clone)"));
 			Read(p);
-			Hand(p).Do(TapColumn(20));
-			Hand(p).Do(TapColumn(20));
+			Hand(p).Do(LevelTests.TapColumn(20));
+			Hand(p).Do(LevelTests.TapColumn(20));
 			Until(p, () => Play.Active("WdwEndOfLevelCount"));
 			Assert.Equal(HeroScript.State.Victory, HeroScript.self.state);
 			Assert.True(GameProgress.self.userWorld[0].completed);
@@ -93,22 +90,22 @@ public class TutorialTests
 			Read(p);
 			Read(p);
 			// Column input is off until the hand shows
-			p.Do("wait 2", TapColumn(6), "wait 0.5");
+			p.Do("wait 2", LevelTests.TapColumn(6), "wait 0.5");
 			Assert.Equal(Column.State.Waiting, Col(6).state);
 			Assert.Equal(5.64f, Col(6).transform.position.y, 2);
 			Assert.False(Play.Active("FloatingTextMsg"));
 
-			Hand(p).Do(TapColumn(5));
+			Hand(p).Do(LevelTests.TapColumn(5));
 			Assert.Equal("This pillar can't move", Floating());
 			Assert.Equal(Color.magenta, Play.Find("FloatingTextMsg").GetComponent<Text>().color);
 			// Only the awaited column moves; a drag is told apart from a tap
-			p.Do(TapColumn(9));
-			string[] at = TapColumn(9).Split(' ');
+			p.Do(LevelTests.TapColumn(9));
+			string[] at = LevelTests.TapColumn(9).Split(' ');
 			p.Do($"down {at[1]} {at[2]}", $"move {at[1]} 250", $"up {at[1]} 250");
 			Assert.Equal("Tap, don't drag", Floating());
 			Assert.Equal(Column.State.Waiting, Col(9).state);
 			Assert.True(Play.Active("TutorialHand"));
-			p.Do(TapColumn(6));
+			p.Do(LevelTests.TapColumn(6));
 			Assert.False(Play.Active("TutorialHand"));
 			Assert.Equal(Column.State.Dropping, Col(6).state);
 			Assert.Equal(0, EngineLoop.ExceptionCount);
@@ -124,11 +121,11 @@ public class TutorialTests
 			data = p.DataPath;
 			// Lesson 2 is free play: every movable column answers, a touch that changes nothing is told
 			p.Do(LevelTests.TapDot(2), "wait 1", "click BtnPlay");
-			Until(p, () => HeroScript.self.transform.position.x > 4.2f).Do(TapColumn(7), TapColumn(7));
+			Until(p, () => HeroScript.self.transform.position.x > 4.2f).Do(LevelTests.TapColumn(7), LevelTests.TapColumn(7));
 			Assert.Equal("The left pillar is lower", Floating());
 			Assert.Equal(Color.yellow, Play.Find("FloatingTextMsg").GetComponent<Text>().color);
-			Until(p, () => HeroScript.self.transform.position.x > 9.4f).Do(TapColumn(12));
-			Until(p, () => HeroScript.self.transform.position.x > 15.7f).Do(TapColumn(18));
+			Until(p, () => HeroScript.self.transform.position.x > 9.4f).Do(LevelTests.TapColumn(12));
+			Until(p, () => HeroScript.self.transform.position.x > 15.7f).Do(LevelTests.TapColumn(18));
 			Until(p, () => Play.Active("WdwEndOfLevelCount"));
 			Assert.True(Play.Active("MenuBlackBackground"));
 			p.Do("wait 4", "click BtnContinue", "wait 1");
@@ -150,7 +147,7 @@ public class TutorialTests
 			Assert.Equal(Card.StateInGame.kWorking, CardManager.self.cards[0].state_in_game_);
 			Assert.False(Play.Active("TutorialHand"));
 			Assert.Equal(HeroScript.State.Walking, HeroScript.self.state);
-			Until(p, () => HeroScript.self.transform.position.x > 5f).Do(TapColumn(8));
+			Until(p, () => HeroScript.self.transform.position.x > 5f).Do(LevelTests.TapColumn(8));
 			Until(p, () => Play.Active("WdwEndOfLevelCount"));
 			Assert.Equal(HeroScript.State.Victory, HeroScript.self.state);
 			Assert.Equal(0, EngineLoop.ExceptionCount);
