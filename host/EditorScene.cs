@@ -40,7 +40,7 @@ public partial class EditorScene : SceneBuilder
 		editor.itemsContainer.transform.localPosition = new Vector3(0, 0, -1);
 		editor.prefabColumn = EngineLoop.MakePrefab(ColumnObject<Column>());
 		editor.prefabItem = ItemPrefab();
-		editor.prefabDecoration = EngineLoop.MakePrefab(Add<Decoration>(Drawn("Decoration")).gameObject);
+		editor.prefabDecoration = DecorationPrefab();
 		editor.prefabSelectionIndicator = Prefab(Ui("SelectionIndicator", null), "SelectionIndicator");
 		editor.prefabSelectionIndicatorCircle = Prefab(Ui("SelectionIndicatorCircle", null), "SelectionIndicator");
 

@@ -30,7 +30,7 @@ public partial class GameScene
 		level.tutorialColumnColorsPrefab = EngineLoop.MakePrefab(tc.gameObject);
 
 		level.prefabItem = ItemPrefab();
-		level.prefabDecoration = EngineLoop.MakePrefab(Add<Decoration>(Drawn("Decoration")).gameObject);
+		level.prefabDecoration = DecorationPrefab();
 
 		GameObject sign = Obj("CheckPointSign");
 		UICheckPointSign s = Add<UICheckPointSign>(sign);

@@ -1,6 +1,5 @@
 // What the engine's scene and prefab files would hold, built in code: objects, UI elements and wired fields.
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -73,21 +72,6 @@ public class SceneBuilder
 		return b;
 	}
 
-	/// <summary>Sets a field by name, private [SerializeField] ones too, as the inspector does.</summary>
-	public static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
-	}
-
 	/// <summary>A world object drawn by a SpriteRenderer (its sprite set by the code, or blank).</summary>
 	public static GameObject Drawn(string name, Transform parent = null, float x = 0, float y = 0)
 	{
@@ -124,6 +108,9 @@ public class SceneBuilder
 		it.fxCollectYellow = EngineLoop.MakePrefab(Add<DestroyOnAnimationCompleted>(Drawn("FxCollectYellow")).gameObject);
 		return EngineLoop.MakePrefab(item);
 	}
+
+	/// <summary>The level decoration prefab.</summary>
+	public static GameObject DecorationPrefab() { return EngineLoop.MakePrefab(Add<Decoration>(Drawn("Decoration")).gameObject); }
 
 	/// <summary>The hero: its body's feet at its pivot - 0.81 (it stands at column top + 0.81), clear of its rays' starts
 	/// (x - 0.15 and x + 0.5 at the feet), and wider than its ground ray (to x + 0.42), which so sees only columns under

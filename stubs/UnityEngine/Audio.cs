@@ -23,9 +23,8 @@ namespace UnityEngine
 		public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 		[NonSerialized] bool playing, paused;
 		[NonSerialized] float startedAt, oneShotUntil;
-		/// <summary>The last clip given to PlayOneShot, and its volume scale.</summary>
+		/// <summary>The last clip given to PlayOneShot.</summary>
 		public AudioClip lastOneShot { get; private set; }
-		public float lastOneShotVolume { get; private set; }
 
 		/// <summary>Playing from Play until Stop, or until the clip's length has passed (unless it loops), or a one-shot.</summary>
 		public bool isPlaying => (playing && !paused && (loop || clip == null || Time.time - startedAt < clip.length / Math.Max(pitch, 0.01f)))
@@ -38,7 +37,6 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			lastOneShot = clip;
-			lastOneShotVolume = volumeScale;
 			if (clip != null) oneShotUntil = Math.Max(oneShotUntil, Time.time + clip.length);
 		}
 	}

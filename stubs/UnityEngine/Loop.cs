@@ -66,11 +66,9 @@ namespace UnityEngine
 		public static float deltaTime => mDelta;
 		public static float unscaledDeltaTime => mUnscaledDelta;
 		public static float time => mTime;
-		public static float fixedDeltaTime => mFixedDelta;
 		/// <summary>A frame longer than this counts as this long (as the engine caps a slow frame).</summary>
 		public const float maximumDeltaTime = 1 / 3f;
 		public static float timeScale { get { return mScale; } set { mScale = value < 0 ? 0 : value; } }
-		public static int frameCount => EngineLoop.frame;
 	}
 
 	/// <summary>
@@ -120,7 +118,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Marks a GameObject as a prefab asset: outside the scene (no scripts run, no physics), while
-		/// Instantiate gives an active copy in the scene. Resources.Register does it too.</summary>
+		/// Instantiate gives an active copy in the scene.</summary>
 		public static GameObject MakePrefab(GameObject go)
 		{
 			bool was = go.activeInHierarchy;

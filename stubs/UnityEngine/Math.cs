@@ -122,7 +122,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		internal static System.Random rng = new System.Random();
-		public static void InitState(int seed) { rng = new System.Random(seed); }
 		static float Unit() => (float)(rng.Next() / (double)(int.MaxValue - 1));
 		public static float value => Unit();
 		public static float Range(float min, float max) => min + Unit() * (max - min);

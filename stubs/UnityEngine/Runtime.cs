@@ -92,14 +92,13 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
-		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get; private set; }
 		public static int touchCount => 0;
-		public static bool GetMouseButton(int button) { return held[button]; }
 		public static bool GetMouseButtonDown(int button) { return down[button]; }
 		public static bool GetMouseButtonUp(int button) { return up[button]; }
-		public static bool GetKey(KeyCode key) { return keys.Contains(key) || pressed.Contains(key); }
+		public static bool GetKey(KeyCode key) { return pressed.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
 		public static void SetMousePosition(Vector3 position) { mousePosition = position; }
@@ -111,19 +110,13 @@ namespace UnityEngine
 		}
 		/// <summary>A key pressed and released: GetKeyDown and GetKey true for the next frame.</summary>
 		public static void PressKey(KeyCode key) { keysDown.Add(key); pressed.Add(key); }
-		/// <summary>A key held down (GetKey) until released.</summary>
-		public static void SetKey(KeyCode key, bool isDown)
-		{
-			if (isDown && keys.Add(key)) keysDown.Add(key);
-			if (!isDown) keys.Remove(key);
-		}
 
 		internal static void EndFrame()
 		{
 			Array.Clear(down, 0, 3); Array.Clear(up, 0, 3);
 			keysDown.Clear(); pressed.Clear();
 		}
-		internal static void Clear() { EndFrame(); Array.Clear(held, 0, 3); keys.Clear(); mousePosition = Vector3.zero; }
+		internal static void Clear() { EndFrame(); Array.Clear(held, 0, 3); mousePosition = Vector3.zero; }
 	}
 
 	/// <summary>An orthographic camera looking along +z, without rotation.</summary>
@@ -169,16 +162,10 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static string root = "Assets/Resources";
-		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>(), registered = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		static readonly string[] extensions = { ".txt", ".json", ".bytes", ".png", ".wav", ".controller" };
 
-		/// <summary>Puts an object (a prefab built by the start) under a Resources path; GameObjects become prefab assets.</summary>
-		public static void Register(string path, Object obj)
-		{
-			registered[path.Trim('/')] = obj;
-			if (obj is GameObject g) EngineLoop.MakePrefab(g);
-		}
-		internal static void Clear() { cache.Clear(); registered.Clear(); root = "Assets/Resources"; }
+		internal static void Clear() { cache.Clear(); root = "Assets/Resources"; }
 
 		public static Object Load(string path) { return LoadAll(path).FirstOrDefault(); }
 		public static T Load<T>(string path) where T : Object { return LoadAll(path).OfType<T>().FirstOrDefault(); }
@@ -193,7 +180,6 @@ namespace UnityEngine
 				? Directory.GetFiles(full).OrderBy(f => Regex.Replace(Path.GetFileName(f), @"\d+", m => m.Value.PadLeft(10, '0')), StringComparer.Ordinal)
 				: extensions.Select(e => full + e).Where(File.Exists);
 			var r = new List<Object>();
-			if (registered.TryGetValue(path, out Object reg) && reg) r.Add(reg);
 			foreach (string f in files) { Object o = LoadFile(f); if (o != null) r.Add(o); }
 			return r.ToArray();
 		}

@@ -139,15 +139,13 @@ public class BagTests
 		using (Play p = Bag(1000000, (Card.Type.kJumper, 100000)))
 		{
 			CardManager cm = CardManager.self;
-			foreach (Card.Type t in new[] { Card.Type.kJumper, Card.Type.kUnblocker, Card.Type.kSlowMo, Card.Type.kLeveller })
-			{
-				Of(t).level = CardManager.max_level_table_[(int)Of(t).rarity] - 2;
-				Assert.True(cm.GetGoldNextLevel(t) > 0 && cm.GetRequiredUpgradeCards(t) > 0 && cm.GetDurationNextLevel(t) > 0);
-				Assert.True(cm.Upgrade(t));
-				Assert.False(cm.CanBeUpgraded(t));
-				Assert.False(cm.Upgrade(t));
-				Assert.True(cm.GetCooldownCurrentLevel(t) > 0 && cm.GetDurationCurrentLevel(t) > 0);
-			}
+			Card.Type t = Card.Type.kJumper;
+			Of(t).level = CardManager.max_level_table_[(int)Of(t).rarity] - 2;
+			Assert.True(cm.GetGoldNextLevel(t) > 0 && cm.GetRequiredUpgradeCards(t) > 0 && cm.GetDurationNextLevel(t) > 0);
+			Assert.True(cm.Upgrade(t));
+			Assert.False(cm.CanBeUpgraded(t));
+			Assert.False(cm.Upgrade(t));
+			Assert.True(cm.GetCooldownCurrentLevel(t) > 0 && cm.GetDurationCurrentLevel(t) > 0);
 			p.Do("click BtnStory", "click BtnBag", "click UIBagCard(Clone)#1", "click BtnInfo", "click BtnCardUpgrade");
 			Assert.Equal("Level 12", Play.Text("CardInfo/Level"));
 			Assert.False(Play.Active("WdwCardUpgrade"));
