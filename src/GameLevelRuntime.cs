@@ -426,27 +426,9 @@ public class GameLevelRuntime : MonoBehaviour {
         HeroScript.StartWalk();
         HUD.self.Reset();
 
-        // GetCurrentFOG must hold one entry per FireOfGod item, in item order, or fogIndex runs
-        // past its end.
-        bool[] mFOGData = GameProgress.self.GetCurrentFOG();
-
-        int fogIndex = 0;
+        MarkTakenItems();
         for (int c = 0; c < itemsLength; ++c)
         {
-            if (items[c].GetComponent<Item>().type == Item.Types.FireOfGod)
-            {
-                if (mFOGData[fogIndex])
-                {
-                    items[c].GetComponent<Item>().isTaken = true;
-                }
-                fogIndex++;
-            }
-
-            if (items[c].GetComponent<Item>().IsLevelItem() == true && GameProgress.self.GetHasLevelItem() == true)
-            {
-                items[c].GetComponent<Item>().isTaken = true;
-            }
-
             // Only checkpoints still active get a sign; the start checkpoint was deactivated above
             // and is skipped.
             if (items[c].GetComponent<Item>().type == Item.Types.CheckPoint && items[c].activeSelf == true)
@@ -552,6 +534,7 @@ public class GameLevelRuntime : MonoBehaviour {
             // Passing true reloads the level for a respawn rather than the fresh load in
             // PlayLevel.
             fileManagerRuntime.LoadLevelRuntime(file, true);
+            MarkTakenItems();
 
             theMainCamera.GetComponent<CameraRuntime>().state = CameraRuntime.State.Start;
             theMainCamera.GetComponent<CameraRuntime>().velocity = levelSpeed;
@@ -606,6 +589,34 @@ public class GameLevelRuntime : MonoBehaviour {
 
             GameNewMainMenu.self.BtnResume();
 
+        }
+    }
+
+    /// <summary>
+    /// Marks the fires already saved and an owned level item as taken, at the level's start and after a respawn.
+    /// </summary>
+    void MarkTakenItems()
+    {
+        // GetCurrentFOG must hold one entry per FireOfGod item, in item order, or fogIndex runs
+        // past its end.
+        bool[] mFOGData = GameProgress.self.GetCurrentFOG();
+
+        int fogIndex = 0;
+        for (int c = 0; c < itemsLength; ++c)
+        {
+            if (items[c].GetComponent<Item>().type == Item.Types.FireOfGod)
+            {
+                if (mFOGData[fogIndex])
+                {
+                    items[c].GetComponent<Item>().isTaken = true;
+                }
+                fogIndex++;
+            }
+
+            if (items[c].GetComponent<Item>().IsLevelItem() == true && GameProgress.self.GetHasLevelItem() == true)
+            {
+                items[c].GetComponent<Item>().isTaken = true;
+            }
         }
     }
 

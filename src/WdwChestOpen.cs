@@ -33,8 +33,9 @@ public class WdwChestOpen : MonoBehaviour
 		{
 			cards[(int)RollCard()]++;
 		}
+		// The level hands its card out once: while that card is still hidden.
 		Card.Type forced;
-		if (Card.forceCardOnLevel.TryGetValue(GameProgress.self.currentLevel, out forced))
+		if (Card.forceCardOnLevel.TryGetValue(GameProgress.self.currentLevel, out forced) && CardManager.self.cards[(int)forced].state == Card.State.kHidden)
 		{
 			cards[(int)forced]++;
 		}

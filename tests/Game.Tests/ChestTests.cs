@@ -78,12 +78,15 @@ public class ChestTests
 	}
 
 	[Fact]
-	public void FreeChestOpensWhenReadyThenRegenerates()
+	public void FreeChestOpensWhenReadyThenRegeneratesAndALevelsCardComesOnce()
 	{
 		using Play p = Boot(8);
+		Card leveller = CardManager.self.cards[(int)Card.Type.kLeveller];
+		GameProgress.self.currentLevel = 7;
 		Assert.Equal("Open\nnow", Play.Text("BtnClickFreeArk/StatusAnim/Status"));
 		p.Do("click BtnClickFreeArk", "wait 1.1");
 		Assert.InRange(Number("OpenGold"), 40, 80);
+		Assert.Equal(1, leveller.collected);
 		Assert.Equal(Chest.State.Regenerating, ChestManager.self.mFreeChest.mState);
 		Assert.StartsWith("<size=22>Next in</size>\n3<size=22>H</size> 59", Play.Text("BtnClickFreeArk/StatusAnim/Status"));
 		p.Do("click BtnClickFreeArk");
@@ -91,6 +94,9 @@ public class ChestTests
 		ChestManager.self.mFreeChest.mDateObtained = DateTime.Now.AddHours(-4);
 		p.Do("click BtnClose", "wait 0.1");
 		Assert.Equal("Open\nnow", Play.Text("BtnClickFreeArk/StatusAnim/Status"));
+		// Level 7 handed its card out with the first chest only
+		p.Do("click BtnClickFreeArk", "wait 1.1");
+		Assert.Equal(1, leveller.collected);
 		Assert.Equal(0, EngineLoop.ExceptionCount);
 	}
 

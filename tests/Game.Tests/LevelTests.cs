@@ -81,11 +81,13 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void StuckHeroDiesAndACheckpointRetryChargesGemsOnlyWhileTheyLast()
+	public void StuckHeroDiesAndACheckpointRetryKeepsSavedFiresAndChargesGemsOnlyWhileTheyLast()
 	{
-		using (Play p = Start(9, gems: 250))
+		using (Play p = Boot(9, gems: 250))
 		{
-			p.Do("wait 22");
+			// All its fires saved: they stay taken after a retry too
+			Array.Fill(GameProgress.self.userWorld[9].godfire, true);
+			p.Do(TapDot(9), "wait 1", "click BtnPlay", "wait 22");
 			Assert.Equal(HeroScript.State.Dead, Hero.state);
 			Assert.False(Play.Active("WdwPauseMenu"));
 			p.Do("wait 3");
@@ -107,6 +109,7 @@ public class LevelTests
 			p.Do("wait 15");
 			Assert.True(Play.Active("WdwPauseMenu"));
 			Assert.Equal("Checkpoint 200", Play.Text("BtnCheckPointText"));
+			Assert.Equal("9/9", Play.Text("PauseFOG"));
 			Assert.False(Play.Find("BtnCheckPoint").GetComponent<Button>().interactable);
 			p.Do("click BtnCheckPoint", "click BtnMenu");
 			Assert.Equal(150, GameProgress.self.gems);
