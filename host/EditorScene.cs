@@ -1,6 +1,7 @@
 // The level editor's scene, built in code as the engine would load it (GEditor and its panels).
 using System;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -140,14 +141,23 @@ public partial class EditorScene : SceneBuilder
 		Button("BtnInvertWaveform", t, gen.BtnInvertWaveform, 120, 200);
 		gen.functionVisualizator = Ui("Visualizator", t, -120, 0);
 		gen.prefabVisualizatorColumn = EngineLoop.MakePrefab(Image("VisualizatorColumn", null).gameObject);
-		gen.uiNumberOfColumnsSlider = Add<Slider>(Ui("NumberOfColumnsSlider", t, 0, -150)).gameObject;
+		gen.uiNumberOfColumnsSlider = SliderControl("NumberOfColumnsSlider", t, 0, -150, gen.SliderColumns);
 		gen.uiNumberOfColumnsBox = Add<InputField>(Ui("NumberOfColumnsBox", t, 120, -150)).gameObject;
-		gen.uiUpperPointSlider = Add<Slider>(Ui("UpperPointSlider", t, 200, 0)).gameObject;
-		gen.uiLowerPointSlider = Add<Slider>(Ui("LowerPointSlider", t, 230, 0)).gameObject;
+		gen.uiNumberOfColumnsBox.GetComponent<InputField>().onValueChanged.AddListener(gen.TextBoxColumns);
+		gen.uiUpperPointSlider = SliderControl("UpperPointSlider", t, 200, 0, gen.SliderUpper);
+		gen.uiLowerPointSlider = SliderControl("LowerPointSlider", t, 230, 0, gen.SliderLower);
 		gen.uiUpperRuler = Image("UpperRuler", t).gameObject;
 		gen.uiLowerRuler = Image("LowerRuler", t).gameObject;
 		Button("BtnGenerate", t, gen.BtnGenerate, 0, -200);
 		Button("BtnClose", t, gen.BtnClose, 120, -200);
+	}
+
+	/// <summary>A slider whose changes call the handler, as the scene's change event would.</summary>
+	static GameObject SliderControl(string name, Transform parent, float x, float y, UnityAction onValueChanged)
+	{
+		Slider slider = Add<Slider>(Ui(name, parent, x, y));
+		slider.onValueChanged.AddListener(onValueChanged);
+		return slider.gameObject;
 	}
 
 	static void BuildLevelConfig(GEditor editor, Transform canvas)

@@ -97,7 +97,9 @@ public class Shell
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
 				break;
 			case "type":
-				Element(a[1]).GetComponent<InputField>().text = string.Join(" ", a.Skip(2));
+				Slider slider = Element(a[1]).GetComponent<Slider>();
+				if (slider != null) slider.value = float.Parse(a[2], CultureInfo.InvariantCulture);
+				else Element(a[1]).GetComponent<InputField>().text = string.Join(" ", a.Skip(2));
 				break;
 			case "wait":
 				Wait(float.Parse(a[1], CultureInfo.InvariantCulture));

@@ -600,8 +600,8 @@ public class FileManager : MonoBehaviour {
 		if( newCurrentUndoState >= undoStates.Length ){
 			newCurrentUndoState = 0;
 		}
-		// Redo stops at the older slot, which marks the end of the ring going forward.
-		if(newCurrentUndoState != olderUndoState && undoStates[ newCurrentUndoState ] != null ){
+		// Redo stops at the newer slot, the latest state that NewUndo marks.
+		if(currentUndoState != newerUndoState && undoStates[ newCurrentUndoState ] != null ){
 			currentUndoState = newCurrentUndoState;
 			Load(SaveMode.Undo);
 			

@@ -550,10 +550,17 @@ public class GEditor : MonoBehaviour {
             case State.addItemMouseDown:
                 if (isPointerOverGameObject) {
                     if (Input.GetMouseButtonUp(0)) {
-                        Unselect(items[itemsLength - 1]);
+                        // The added item is the last one selected; a click on the selector has saved and
+                        // sorted the items since, so it may no longer be the last item.
+                        GameObject added = currentSelection[currentSelection.Count - 1];
+                        Unselect(added);
                         state = State.normal;
-                        Destroy(items[itemsLength - 1]);
+                        for (int i = FindItemIndex(added); i < itemsLength - 1; i++) {
+                            items[i] = items[i + 1];
+                        }
+                        Destroy(added);
                         itemsLength--;
+                        items[itemsLength] = null;
                     }
                 } else {
                     UnselectAll();

@@ -146,13 +146,19 @@ namespace UnityEngine.UI
 		}
 	}
 
+	/// <summary>onValueChanged is raised when the text changes, by a user's edit or by the code.</summary>
 	public class InputField : Selectable
 	{
-		public string text = "";
+		string mText = "";
+		public UnityEvent onValueChanged = new UnityEvent();
+		public string text { get { return mText; } set { if (mText == value) return; mText = value; onValueChanged.Invoke(); } }
 	}
 
+	/// <summary>A 0..1 slider; onValueChanged is raised when the value changes, by a user's drag or by the code.</summary>
 	public class Slider : Selectable
 	{
-		public float value;
+		float mValue;
+		public UnityEvent onValueChanged = new UnityEvent();
+		public float value { get { return mValue; } set { value = Mathf.Clamp01(value); if (mValue == value) return; mValue = value; onValueChanged.Invoke(); } }
 	}
 }

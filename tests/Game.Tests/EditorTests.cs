@@ -137,6 +137,12 @@ public class EditorTests
 			Assert.Equal("Linear Up", Play.Text("BtnListaDesplegableText"));
 			float[] y = Enumerable.Range(8, 4).Select(k => E.columns[k].transform.position.y).ToArray();
 			Assert.Equal(new[] { 1.43f, 2.86f, 4.29f, 5.72f }, y.Select(v => (float)Math.Round(v, 2)));
+
+			// The sliders bound the heights; a count typed in the box moves the count slider
+			p.Do("type UpperPointSlider 0.5", "type LowerPointSlider 0.1", "type NumberOfColumnsBox 3", "click BtnGenerate");
+			y = Enumerable.Range(8, 4).Select(k => E.columns[k].transform.position.y).ToArray();
+			Assert.Equal(new[] { 0.71f, 1.62f, 2.6f, 3.57f }, y.Select(v => (float)Math.Round(v, 2)));
+			Assert.Equal(2 / 39f, Play.Find("NumberOfColumnsSlider").GetComponent<UnityEngine.UI.Slider>().value);
 		}
 	}
 
@@ -226,7 +232,12 @@ public class EditorTests
 			Assert.Equal(24, E.columnsLength);
 			p.Do("click OnBtnUndo");
 			Assert.Equal(25, E.columnsLength);
-			for (int i = 0; i < 21; i++)
+
+			// A new edit after two undos leaves nothing to redo
+			p.Do(Enumerable.Repeat(new[] { "tap " + Col(0), "click OnBtnDelete" }, 4).SelectMany(c => c).ToArray());
+			p.Do("click uiBtnUndo", "click uiBtnUndo", "tap " + Col(0), "click OnBtnDelete", "down uiBtnUndo", "up BtnRedo");
+			Assert.Equal(22, E.columnsLength);
+			for (int i = 0; i < 18; i++)
 			{
 				p.Do("tap " + Col(0), "click OnBtnDelete");
 			}
@@ -234,6 +245,18 @@ public class EditorTests
 			p.Do(Enumerable.Repeat("click uiBtnUndo", 25).ToArray());
 			Assert.Equal(23, E.columnsLength);
 			Assert.False(Play.Find("uiBtnUndo").GetComponent<uiBtnUndo>().canUndo);
+		}
+	}
+
+	[Fact]
+	public void AnItemTypeClickedInTheSelectorChangesTheSelectedItemOnly()
+	{
+		using (Play p = Editor())
+		{
+			p.Do("tap " + At(E.items[1].transform.position.x, E.items[1].transform.position.y), "click OnBtnArtSelector", "click Star");
+			Assert.Equal(new[] { Item.Types.CheckPoint, Item.Types.Star, Item.Types.Coin1 }, E.items.Take(E.itemsLength).Select(i => i.GetComponent<Item>().type));
+			Assert.All(E.items.Take(E.itemsLength), i => Assert.True(i.activeSelf));
+			Assert.Equal(0, EngineLoop.ExceptionCount);
 		}
 	}
 
