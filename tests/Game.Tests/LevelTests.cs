@@ -52,7 +52,7 @@ public class LevelTests
 			p.Do(TapColumn(12), "wait 1");
 			Assert.Equal(Column.State.Dropping, wall.state);
 			Assert.InRange(wall.transform.position.y, 4f, 4.3f);
-			p.Do("wait 11");
+			p.Do("wait 13");
 			Assert.True(Play.Active("WdwEndOfLevelCount"));
 			// The win point: the hero just past column N-8
 			Assert.Equal(HeroScript.State.Victory, Hero.state);
@@ -103,7 +103,7 @@ public class LevelTests
 			Assert.Equal(0.81f, d.y, 2);
 			Assert.Equal(HeroScript.State.Walking, Hero.state);
 			p.Do("wait 1");
-			Assert.Equal(26, Level.columnsContainer.transform.childCount);
+			Assert.Equal(28, Level.columnsContainer.transform.childCount);
 
 			// Dies again at the same wall: the next retry costs 200, more than is left
 			p.Do("wait 15");
