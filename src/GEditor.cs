@@ -550,17 +550,7 @@ public class GEditor : MonoBehaviour {
             case State.addItemMouseDown:
                 if (isPointerOverGameObject) {
                     if (Input.GetMouseButtonUp(0)) {
-                        // The added item is the last one selected; a click on the selector has saved and
-                        // sorted the items since, so it may no longer be the last item.
-                        GameObject added = currentSelection[currentSelection.Count - 1];
-                        Unselect(added);
-                        state = State.normal;
-                        for (int i = FindItemIndex(added); i < itemsLength - 1; i++) {
-                            items[i] = items[i + 1];
-                        }
-                        Destroy(added);
-                        itemsLength--;
-                        items[itemsLength] = null;
+                        CancelItemAdd();
                     }
                 } else {
                     UnselectAll();
@@ -871,7 +861,22 @@ public class GEditor : MonoBehaviour {
         ActionCompleted();
     }
 
+    /// <summary>
+    /// Removes the hidden item that UpdateOnBtnDownItemSelector added when the press ends over the UI.
+    /// </summary>
+    void CancelItemAdd() {
+        Unselect(items[itemsLength - 1]);
+        state = State.normal;
+        Destroy(items[itemsLength - 1]);
+        itemsLength--;
+        items[itemsLength] = null;
+    }
+
     public void ChangeItemType(Item.Types type) {
+        // The click ends the press that added a hidden item, so the add is cancelled before the undo step.
+        if (state == State.addItemMouseDown) {
+            CancelItemAdd();
+        }
         foreach (GameObject go in currentSelection) {
             if (go.tag == "Item") {
                 go.GetComponent<Item>().SetItemType(type);

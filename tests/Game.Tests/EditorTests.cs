@@ -256,6 +256,8 @@ public class EditorTests
 			p.Do("tap " + At(E.items[1].transform.position.x, E.items[1].transform.position.y), "click OnBtnArtSelector", "click Star");
 			Assert.Equal(new[] { Item.Types.CheckPoint, Item.Types.Star, Item.Types.Coin1 }, E.items.Take(E.itemsLength).Select(i => i.GetComponent<Item>().type));
 			Assert.All(E.items.Take(E.itemsLength), i => Assert.True(i.activeSelf));
+			p.Do("click OnBtnUndo", "down uiBtnUndo", "up BtnRedo");
+			Assert.Equal(new[] { Item.Types.CheckPoint, Item.Types.Star, Item.Types.Coin1 }, E.items.Take(E.itemsLength).Select(i => i.GetComponent<Item>().type));
 			Assert.Equal(0, EngineLoop.ExceptionCount);
 		}
 	}
