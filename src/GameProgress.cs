@@ -534,7 +534,10 @@ public class GameProgress : MonoBehaviour {
             // A first run writes a fresh file and reads it straight back, so a new game goes
             // through the same Load path as an existing one.
             Save();
-            Load();
+            // Save writes nothing in the editor with eDisableSave set; the reset progress stands.
+            if(File.Exists(Application.persistentDataPath + "/luckyman.sav")) {
+                Load();
+            }
         }
     }
 
@@ -542,7 +545,7 @@ public class GameProgress : MonoBehaviour {
         // Progress is reset first so that anything a given version does not store keeps its
         // starting value; versions 1 and 2 read nothing and load as a fresh game.
         ResetAllProgress();
-        BinaryReader reader = new BinaryReader(File.Open(Application.persistentDataPath + "/luckyman.sav", FileMode.Open));
+        using BinaryReader reader = new BinaryReader(File.Open(Application.persistentDataPath + "/luckyman.sav", FileMode.Open));
         int version = reader.ReadInt32();
         Debug.Log("[GameProgress] Load v" + version);
         switch(version) {
@@ -552,6 +555,9 @@ public class GameProgress : MonoBehaviour {
                 break;
             case 3: // v3 ---------------------------------------------------
                 int pc_3 = reader.ReadInt32();
+                // Versions 3 to 5 store no lock flag: the first level and a completed one or the
+                // one after it are open, as LevelCompleted leaves them.
+                bool open_3 = true;
                 for(int i = 0; i < pc_3; i++) {
                     Level level_3 = new Level();
                     level_3.country = (Countrys)reader.ReadInt32();
@@ -563,10 +569,14 @@ public class GameProgress : MonoBehaviour {
                     for(int g_3 = 0; g_3 < level_3.godfire.Length; g_3++) {
                         level_3.godfire[g_3] = reader.ReadBoolean();
                     }
+                    level_3.locked = !open_3 && !level_3.completed;
+                    open_3 = level_3.completed;
+                    SetLevelData(level_3);
                 }
                 break;
             case 4: // v4 ---------------------------------------------------
                 int pc_4 = reader.ReadInt32();
+                bool open_4 = true;
                 for(int i = 0; i < pc_4; i++) {
                     Level level_4 = new Level();
                     level_4.country = (Countrys)reader.ReadInt32();
@@ -578,9 +588,9 @@ public class GameProgress : MonoBehaviour {
                     for(int g_4 = 0; g_4 < level_4.godfire.Length; g_4++) {
                         level_4.godfire[g_4] = reader.ReadBoolean();
                     }
-                    // Version 4 writes levels by position, so a save holding more levels than
-                    // userWorld throws here.
-                    userWorld[i] = level_4;
+                    level_4.locked = !open_4 && !level_4.completed;
+                    open_4 = level_4.completed;
+                    SetLevelData(level_4);
                 }
                 Card[] cards_4 = CardManager.self.cards;
                 pc_4 = reader.ReadInt32();
@@ -607,6 +617,7 @@ public class GameProgress : MonoBehaviour {
                 gold = reader.ReadInt32();
                 gems = reader.ReadInt32();
                 int pc_5 = reader.ReadInt32();
+                bool open_5 = true;
                 for(int i = 0; i < pc_5; i++) {
                     Level level_5 = new Level();
                     level_5.country = (Countrys)reader.ReadInt32();
@@ -618,7 +629,9 @@ public class GameProgress : MonoBehaviour {
                     for(int g_5 = 0; g_5 < level_5.godfire.Length; g_5++) {
                         level_5.godfire[g_5] = reader.ReadBoolean();
                     }
-
+                    level_5.locked = !open_5 && !level_5.completed;
+                    open_5 = level_5.completed;
+                    SetLevelData(level_5);
                 }
                 Card[] cards_5 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -137,6 +138,75 @@ public class ChestTests
 			Assert.Equal((Chest.Type.Silver, Chest.State.Unlocking, obtained, GameProgress.Countrys.Egypt), (Pile[1].mType, Pile[1].mState, Pile[1].mDateObtained, Pile[1].mCountryObtained));
 			Assert.Equal(Chest.State.Regenerating, ChestManager.self.mFreeChest.mState);
 			Assert.Equal(6, ChestManager.self.mSkullChest.mSkullsCollected);
+		}
+	}
+
+	/// <summary>A save of version 3, 4 or 5, written as those loaders read it: the first level completed with its item and
+	/// three fires, the second with one fire.</summary>
+	[Theory]
+	[InlineData(3)]
+	[InlineData(4)]
+	[InlineData(5)]
+	public void AnOlderSavesLevelsAreReadBack(int version)
+	{
+		string data = Play.NewTemp("game");
+		using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(data, "luckyman.sav"))))
+		{
+			w.Write(version);
+			if (version == 5)
+			{
+				w.Write(321);
+				w.Write(9);
+			}
+			w.Write(2);
+			foreach ((string name, bool completed, int fires, int of) in new[] { ("BasqueCountry_01", true, 3, 7), ("BasqueCountry_02", false, 1, 5) })
+			{
+				w.Write((int)GameProgress.Countrys.Spain);
+				w.Write((int)GameProgress.Regions.BasqueCountry);
+				w.Write(name);
+				w.Write(completed);
+				w.Write(completed);
+				w.Write(of);
+				for (int i = 0; i < of; i++)
+				{
+					w.Write(i < fires);
+				}
+			}
+			if (version > 3)
+			{
+				w.Write(0);
+				w.Write(0);
+			}
+			if (version == 4)
+			{
+				w.Write(77);
+			}
+		}
+		using (new Play(dataPath: data).Do("wait 7"))
+		{
+			GameProgress.Level[] levels = GameProgress.self.userWorld;
+			Assert.True(levels[0].completed);
+			Assert.True(levels[0].item);
+			Assert.Equal(new[] { true, true, true, false, false, false, false }, levels[0].godfire);
+			Assert.False(levels[1].completed);
+			Assert.Equal(new[] { true, false, false, false, false }, levels[1].godfire);
+			Assert.Equal(1, GameProgress.GetLastUnlockedLevel());
+			Assert.Equal("LevTutorial02", levels[1].filename);
+			Assert.Equal("1/5", Play.Text("TextFOG"));
+			Assert.Equal(0, EngineLoop.ExceptionCount);
+		}
+	}
+
+	[Fact]
+	public void AFirstRunInTheEditorWithSavingOffStartsAFreshGame()
+	{
+		using (Play p = new Play(isEditor: true))
+		{
+			GameProgress.self.eDisableSave = true;
+			p.Do("wait 7");
+			Assert.True(Play.Active("MainMenus"));
+			Assert.False(File.Exists(Path.Combine(p.DataPath, "luckyman.sav")));
+			Assert.Equal(0, EngineLoop.ExceptionCount);
 		}
 	}
 
