@@ -235,15 +235,17 @@ public class GameUpdater : MonoBehaviour
 				switch (state) 
 				{
 				case State.CheckNewApp:
-					if (float.Parse(www.text) > float.Parse(Application.version)) 
+					if (new Version(www.text) > new Version(Application.version)) 
 					{
+						// The answer came, so the timeout must not launch the game behind the update window.
+						CancelInvoke("Timeout");
 						wdwUpdateApp.SetActive(true);
 					}
 					else
 					{
 						// Not update app: Then Load json
 						state = State.LoadJson;
-						ForceLoadLocalJson();
+						currentJsonDB = GetLatestJson();
 						ApplyDatabase();
 					}
 
@@ -272,7 +274,7 @@ public class GameUpdater : MonoBehaviour
 							}
 						}
 
-						if(currentJsonDB.zipVersion < zipVersion) 
+						if(zipVersion < currentJsonDB.zipVersion) 
 						{
 							DownloadExpansion(www);
 						}
@@ -286,12 +288,13 @@ public class GameUpdater : MonoBehaviour
 					break;
 
 				case State.DownloadExpansion:
-					using (FileStream fs = new FileStream(UnityEngine.Application.temporaryCachePath + "luckyman_expansion.zip",FileMode.Create,FileAccess.Write))
+					using (FileStream fs = new FileStream(UnityEngine.Application.temporaryCachePath + "/luckyman_expansion.zip",FileMode.Create,FileAccess.Write))
 					{
 						fs.Write(www.bytes,0,www.bytes.Length);
 					}
 
-					MyZip.DirUnzip(UnityEngine.Application.temporaryCachePath + "luckyman_expansion.zip",null,LUCKYMAN_EXPANSION_PATH);
+					MyZip.DirUnzip(UnityEngine.Application.temporaryCachePath + "/luckyman_expansion.zip",null,LUCKYMAN_EXPANSION_PATH);
+					currentJsonDB = GetLatestJson();
 
 					ApplyDatabase();
 
@@ -503,11 +506,11 @@ public class GameUpdater : MonoBehaviour
 
 		if (launchGame) 
 		{
-			if(DateTime.Now.Subtract(mTimeWhenStarted).Seconds > MIN_SHOW_TIME)
+			if(DateTime.Now.Subtract(mTimeWhenStarted).TotalSeconds > MIN_SHOW_TIME)
 				LaunchGame();
 			else
 			{
-				Invoke("LaunchGame",MIN_SHOW_TIME - DateTime.Now.Subtract(mTimeWhenStarted).Seconds);
+				Invoke("LaunchGame",MIN_SHOW_TIME - (float)DateTime.Now.Subtract(mTimeWhenStarted).TotalSeconds);
 			}
 		}
 	}

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -53,6 +54,20 @@ public class ServerTests : IDisposable
 	}
 
 	[Fact]
+	public void AVersionOfThreePartsShowsTheUpdateWindowWhichStaysPastTheTimeout()
+	{
+		using (Play p = Boot("1.0.1"))
+		{
+			p.Do("wait 1");
+			Assert.True(Play.Active("WdwUpdateApp"));
+			Assert.Equal(0, EngineLoop.ExceptionCount);
+			p.Do("wait 30");
+			Assert.True(Play.Active("WdwUpdateApp"));
+			Assert.False(Play.Active("MainMenus"));
+		}
+	}
+
+	[Fact]
 	public void TheSameVersionGoesOnToTheMainMenu()
 	{
 		using (Play p = Boot("1.0"))
@@ -61,6 +76,7 @@ public class ServerTests : IDisposable
 			Assert.Contains("version.txt -> 200 1.0", serverLog.ToString());
 			Assert.False(Play.Active("LogoScreen"));
 			Assert.True(Play.Active("MainMenus"));
+			Assert.Single(Regex.Matches(p.Log.ToString(), "Using local files"));
 		}
 	}
 
