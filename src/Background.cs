@@ -39,10 +39,11 @@ public class Background : MonoBehaviour {
     }
 
     public void UseDownloadedBackgrounds() {
+        DestroyBackgroundLayers();
         backgrounds = new BackgroundSaveStruct[200];
         backgroundsLength = 0;
 
-        Load(useDownloaded: false);
+        Load(useDownloaded: true);
 
         currentBackground = backgroundsLength - 1; //ultimo elemento del array
 
@@ -54,6 +55,7 @@ public class Background : MonoBehaviour {
     public void ForceStart() {
         // Clearing the flag makes Start reload the configuration from scratch, discarding the
         // previous array.
+        DestroyBackgroundLayers();
         inited = false;
         Start();
     }
@@ -252,7 +254,7 @@ public class Background : MonoBehaviour {
                                 for (int j = 0; j < stikerSpritesLength; j++) {
                                     stickerName = br.ReadString();
                                     stickerOrder = br.ReadInt32();
-                                    if (stickerName != null) {
+                                    if (stickerName != string.Empty) {
                                         backgrounds[bkIndex].layers[layerIndex].stickerLayer.stickerSprites[j] = MyTools.LoadSpriteAtAtlas(stickerName, stickerOrder);
                                     }
                                     // Each sticker entry stores its x and y as two consecutive

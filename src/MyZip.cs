@@ -11,7 +11,7 @@ public class MyZip : MonoBehaviour
     /// </summary>
     public static void DirZip(string outPathname, string password, string folderName)
     {
-        FileStream fsOut = File.Create(outPathname);
+        using FileStream fsOut = File.Create(outPathname);
         ZipOutputStream zipStream = new ZipOutputStream(fsOut);
         // Level 3 trades size for speed on a 0 to 9 scale.
         zipStream.SetLevel(3);
