@@ -386,8 +386,9 @@ public class Card
             this.mTimerActive = CardManager.self.GetDurationCurrentLevel(this.type_);
             this.mTimerCoolDown = CardManager.self.GetCooldownCurrentLevel(this.type_); ;
 
-            GameAnalyticsSDK.GameAnalytics.NewDesignEvent("PUActivate:" + this.type.ToString() + ":" + this.level + ":" +
-                                                          GameLevelRuntime.self.mCurrentLevelData.name);
+            if (GameLevelRuntime.self != null)
+                GameAnalyticsSDK.GameAnalytics.NewDesignEvent("PUActivate:" + this.type.ToString() + ":" + this.level + ":" +
+                                                              GameLevelRuntime.self.mCurrentLevelData.name);
                                                
             switch (this.type)
             {
@@ -409,11 +410,9 @@ public class Card
                     }
                     SoundManager.PlayFX(SoundManager.SFX.Clock, true, 1.0f, this.mAudioSource);
                     Camera.main.GetComponent<CameraRuntime>().Freeze();
-                    // The background is frozen before the null check on GameLevelRuntime.self, so
-                    // this line needs a runtime level to exist.
-                    GameLevelRuntime.self.backgroundContainer.GetComponent<Background>().Freeze();
                     if (GameLevelRuntime.self != null)
                     {
+                        GameLevelRuntime.self.backgroundContainer.GetComponent<Background>().Freeze();
                         for (int i = 0; i < GameLevelRuntime.self.columnsLength; i++)
                         {
                             GameLevelRuntime.self.columns[i].GetComponent<Column>().Freeze();
@@ -453,12 +452,12 @@ public class Card
                                     rPivotIndex = i;
                             }
 
-                        // Clamped to 5 so the window never starts below index 0. There is no upper
-                        // clamp, so at least pivot+6 columns must exist.
+                        // Clamped to 5 so the window never starts below index 0; it ends at the
+                        // last column where fewer than five lie past the pivot.
                         if (rPivotIndex < 5)
                             rPivotIndex = 5;
 
-                        for (int i = rPivotIndex - 5; i < rPivotIndex + 6; i++)
+                        for (int i = rPivotIndex - 5; i < rPivotIndex + 6 && i < GameLevelRuntime.self.columnsLength; i++)
                         {
                             leveller_columns_[rLevellerCounter] = GameLevelRuntime.self.columns[i];
                             // Each column is given the effect duration so its levelling lasts as
@@ -499,7 +498,7 @@ public class Card
                             if (rPivotIndex < 5)
                                 rPivotIndex = 5;
 
-                            for (int i = rPivotIndex - 5; i < rPivotIndex + 6; i++)
+                            for (int i = rPivotIndex - 5; i < rPivotIndex + 6 && i < GameLevelRuntime.self.columnsLength; i++)
                             {
                                 unblocker_columns_[rLevellerCounter] = GameLevelRuntime.self.columns[i];
                                 bool rBlock = unblocker_columns_[rLevellerCounter].GetComponent<Column>().Unblocking(mTimerActive);
@@ -541,9 +540,9 @@ public class Card
                 SoundManager.UnPauseMusic(true);
                 mAudioSource.Stop();
                 Camera.main.GetComponent<CameraRuntime>().UnFreeze();
-                GameLevelRuntime.self.backgroundContainer.GetComponent<Background>().Unfreeze();
                 if (GameLevelRuntime.self != null)
                 {
+                    GameLevelRuntime.self.backgroundContainer.GetComponent<Background>().Unfreeze();
                     for (int i = 0; i < GameLevelRuntime.self.columnsLength; i++)
                         {
                             GameLevelRuntime.self.columns[i].GetComponent<Column>().UnFreeze();

@@ -238,9 +238,9 @@ public class Column : MonoBehaviour
 		
 		sprites = MyTools.CleanSpriteArray(sprites);
 		
-		// Picks only from movable sprites; if the sheet has no more than textureFirstMovable
-		// sprites this index is out of range.
-		int randomsprite = textureFirstMovable + (int)(Random.value * (sprites.Length - textureFirstMovable));
+		// Picks only from movable sprites, capped at the sheet's last one as Random.value can be 1;
+		// a sheet with no more than textureFirstMovable sprites so gives a fixed one.
+		int randomsprite = System.Math.Min(textureFirstMovable + (int)(Random.value * (sprites.Length - textureFirstMovable)), sprites.Length - 1);
 		
 		// apply sprites
 		foreach (Transform child in this.transform)

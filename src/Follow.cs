@@ -20,6 +20,7 @@ public class Follow : MonoBehaviour
 	{
         if (object_to_follow == null)
         {
+            gGameObjectToFollow = null;
             ResetConfig();
             return;
         }
@@ -80,8 +81,8 @@ public class Follow : MonoBehaviour
         transform.position = vPosition + offset_;
     }
 
-    // Use this for initialization
-    void Start ()
+    // Use this for initialization; Awake runs as the component is added, before a Configure call
+    void Awake ()
     {
         ResetConfig();
     }

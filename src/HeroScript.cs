@@ -94,6 +94,8 @@ public class HeroScript : MonoBehaviour {
 
 					state = State.Jumping;
 					jumpTimer = 0;
+					// The grounded ray finds a column here, so the impulse is set as for a step-up jump.
+					jumpImpulseTotal = (jumpImpulseBase + IsGroundedRay().collider.GetComponent<Rigidbody2D>().velocity.y / division) * walkVelocity;
 					
 					GetComponent<Animator>().Play("character_jump",0,0f);
 					

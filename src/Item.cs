@@ -127,9 +127,8 @@ public class Item : MonoBehaviour {
 
     public void SetItemType(Types desiredType)
     {
-		// Types outside the tables, such as LastElement, become Coin1 only in debug builds; in
-		// release they index past the arrays.
-		if (Debug.isDebugBuild && (int)desiredType >= spriteFrames.Length) {
+		// Types outside the tables, such as None or LastElement, become Coin1.
+		if ((int)desiredType < 0 || (int)desiredType >= spriteFrames.Length) {
 			Debug.LogError("El item no existe, te pongo un coin1 (!!HAY QUE METER LOS ITEMS QUE FALTAN!! )");
 			desiredType = Types.Coin1;
 		}

@@ -423,7 +423,8 @@ public class MapGenerator : MonoBehaviour
     public void ClearMapContainer()
     {
         // Iterates backwards so removal never shifts an index still to be visited. Play mode uses
-        // deferred Destroy, so children remain until frame end; the edit-mode path needs
+        // deferred Destroy, so children remain until frame end (path children are detached at once,
+        // as the path is drawn between the container's first children); the edit-mode path needs
         // DestroyImmediate.
         for (int i = gMapContainer.transform.childCount - 1; i > -1; --i)
         {
@@ -441,6 +442,7 @@ public class MapGenerator : MonoBehaviour
             if (Application.isPlaying)
             {
                 Destroy(gMapPathContainer.transform.GetChild(i).gameObject);
+                gMapPathContainer.transform.GetChild(i).SetParent(null);
             }
             else
             {
@@ -549,8 +551,8 @@ public class MapGenerator : MonoBehaviour
 
         foreach (GeneratedMap map in mGeneratedMap)
         {
-            // Slot 0 gets no dots, so dots start in the second map slot.
-            if (mapIndex > 0)
+            // Slot 0 and cloud-only slots get no dots, so dots start in the second map slot.
+            if (mapIndex > 0 && map.template != kMAP_CLOUDS)
             {
                 for (int dotIndex = 0; dotIndex < kMaxDotsPerMap; ++dotIndex)
                 {

@@ -26,7 +26,7 @@ public class MyParticle : MonoBehaviour
             }
             else
             {
-                transform.position += Vector3.Lerp(directionAndInitialSpeed, directionAndFinalSpeed, timer / lifetime);
+                transform.position += Vector3.Lerp(directionAndInitialSpeed, directionAndFinalSpeed, timer / lifetime) * Time.deltaTime;
                 transform.localScale = Vector3.one * Mathf.Lerp(initialScale, finalScale, timer / lifetime);
             }
         }

@@ -313,4 +313,20 @@ public class EditorTests
 			}
 		}
 	}
+
+	/// <summary>A column 1.9 above the rest, too high to step on, is the first the hero meets: its jump trigger's jump
+	/// lifts it.</summary>
+	[Fact]
+	public void AWallTooHighToStepOnIsJumpedAt()
+	{
+		using (Play p = Editor())
+		{
+			p.Do("tap " + Col(5), "down " + Col(5), "move " + At(5.72f, 2), "up " + At(5.72f, 2.9f));
+			Assert.Equal(3.9f, E.columns[5].transform.position.y, 2);
+			p.Do("click OnBtnPlay", "wait 5");
+			Assert.Equal(HeroScript.State.Jumping, HeroScript.self.state);
+			Assert.True(HeroScript.self.transform.position.y > 3.5f);
+			Assert.Equal(0, EngineLoop.ExceptionCount);
+		}
+	}
 }
