@@ -1345,7 +1345,7 @@ public class GEditor : MonoBehaviour {
                             newItems[newItemsLength].GetComponent<Item>().SetItemType(go.GetComponent<Item>().type);
                             newItems[newItemsLength].transform.SetParent(itemsContainer.transform, true);
                             newItems[newItemsLength].GetComponent<Item>().positionInColumns = n + dir;
-                            items[n] = null;
+                            items[FindItemIndex(go)] = null;
                             newCurrentSelection.Add(newItems[newItemsLength]);
                             newItemsLength++;
                             break;
@@ -1383,6 +1383,7 @@ public class GEditor : MonoBehaviour {
                     if (items[i] != null) {
                         newItems[newItemsLength] = items[i];
                         items[i] = null;
+                        newItemsLength++;
                     }
                 }
 

@@ -127,6 +127,26 @@ public class EditorTests
 	}
 
 	[Fact]
+	public void DuplicateKeepsEveryItemOnce()
+	{
+		using (Play p = Editor())
+		{
+			// Columns 3..5 without their coins: the coins stay on the originals
+			p.Do("click OnBtnMultipleSelection");
+			p.Do(Enumerable.Range(3, 3).Select(k => "tap " + Col(k)).ToArray());
+			p.Do("click OnBtnDuplicate");
+			Assert.Equal(23, E.columnsLength);
+			Assert.Equal(new[] { 0, 3, 5 }, E.items.Take(E.itemsLength).Select(i => i.GetComponent<Item>().positionInColumns).OrderBy(k => k));
+
+			// The coin on column 3 alone: its copy goes on column 4
+			p.Do("click OnBtnMultipleSelection", "tap " + At(3.64f, 2.5f), "click OnBtnDuplicate");
+			Assert.Equal(new[] { 0, 3, 4, 5 }, E.items.Take(E.itemsLength).Select(i => i.GetComponent<Item>().positionInColumns).OrderBy(k => k));
+			Assert.Equal(4, E.items.Take(E.itemsLength).Distinct().Count());
+			Assert.Equal(0, EngineLoop.ExceptionCount);
+		}
+	}
+
+	[Fact]
 	public void GeneratorSetsTheSelectedColumnsHeightsAlongTheWaveform()
 	{
 		using (Play p = Editor())
