@@ -57,7 +57,8 @@ public class GEGenerator : MonoBehaviour
     public void BtnGenerate()
     {
         // A single selection is skipped. The index span would be 1 and the linear and sine curves
-        // divide by numberOfColumns - 1.
+        // divide by numberOfColumns - 1. A selection whose objects share one index (a column and
+        // its item) is skipped for those curves too.
         if (editor.currentSelection.Count > 1)
         {
             editor.currentSelectionSelected = 0;
@@ -89,6 +90,10 @@ public class GEGenerator : MonoBehaviour
             // This overwrites the slider value with the span of the selection. Gaps in the
             // selection still count, so each object lands on the curve by its true position.
             numberOfColumns = lastGameObject - firstGameObject + 1;
+            if (numberOfColumns < 2 && waveform != Waveforms.Linear && waveform != Waveforms.Randomize)
+            {
+                return;
+            }
             foreach (GameObject go in editor.currentSelection)
             {
                 switch (go.tag)
@@ -120,7 +125,7 @@ public class GEGenerator : MonoBehaviour
             case Waveforms.LinearUp:
                 // numberOfColumns - 1 is zero when the selection spans one index. For a nonzero
                 // difference this divides a float by zero and gives infinity (or NaN at index 0).
-                // BtnGenerate only calls this with more than one selected object.
+                // BtnGenerate only calls this when the selection spans more than one index.
                 value = (difference / (numberOfColumns - 1)) * iterator;
                 break;
             case Waveforms.LinearDown:

@@ -163,6 +163,12 @@ public class EditorTests
 			y = Enumerable.Range(8, 4).Select(k => E.columns[k].transform.position.y).ToArray();
 			Assert.Equal(new[] { 0.71f, 1.62f, 2.6f, 3.57f }, y.Select(v => (float)Math.Round(v, 2)));
 			Assert.Equal(2 / 39f, Play.Find("NumberOfColumnsSlider").GetComponent<UnityEngine.UI.Slider>().value);
+
+			// A column and its coin share one index: there is no span to lay the curve over, so they keep their heights
+			p.Do("click OnBtnMultipleSelection", "click OnBtnMultipleSelection", "tap " + Col(5), "tap " + At(5.72f, 2.5f), "click BtnGenerate");
+			Assert.Equal(2, E.currentSelection.Count);
+			Assert.Equal(2f, E.columns[5].transform.position.y);
+			Assert.Equal(2.5f, E.items[2].transform.position.y);
 		}
 	}
 
