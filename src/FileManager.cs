@@ -112,11 +112,11 @@ public class FileManager : MonoBehaviour {
 				state = State.Normal;
 				break;
 				
-			// Starts an empty level with the default background. The question window is left open
-			// here.
+			// Starts an empty level with the default background.
 			case State.New:
 				DeleteAllLevel();
 				levelName = string.Empty;
+				questionWindow.SetActive(false);
 				state = State.Normal;
 				editor.backgroundName = "Altamira";
 				editor.backgroundContainer.GetComponent<Background>().ChangeBackgroundByName(editor.backgroundName);

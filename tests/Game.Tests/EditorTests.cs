@@ -240,6 +240,9 @@ public class EditorTests
 			Assert.Equal("Delete mine?", Play.Text("QuestionContent"));
 			p.Do("click QuestionYes");
 			Assert.False(File.Exists(Level("mine.bytes")) || Play.Active("Files/mine"));
+			p.Do("click BtnNew", "click QuestionYes");
+			Assert.False(Play.Active("QuestionWindow"));
+			Assert.Equal(0, E.columnsLength);
 			p.Do("click BtnClose");
 			Assert.False(Play.Active("FileManagerPanel"));
 			Assert.Equal(GEditor.State.normal, E.state);
