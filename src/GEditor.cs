@@ -409,12 +409,12 @@ public class GEditor : MonoBehaviour {
                             case "Item":
                                 currentSelection[0].transform.localPosition = GridSnapItem(new Vector3(screenWorld.x, screenWorld.y - dragOffset.y, 0));
                                 if (Input.GetMouseButtonUp(0)) {
-                                    // Truncating x / gridSize gives the column index.
-                                    // isBetweenColumns is true only when x is an exact multiple of
-                                    // gridSize, meaning the item sits on a boundary and not at a
-                                    // column centre.
-                                    currentSelection[0].GetComponent<Item>().positionInColumns = (int) (currentSelection[0].transform.position.x / GEditor.gridSize);
-                                    if (currentSelection[0].transform.position.x % GEditor.gridSize == 0) {
+                                    // x counts in half columns (0.52), rounded so that the float
+                                    // error of the snapped x can't drop it a step. Half the count
+                                    // gives the column index, and an even count means the item
+                                    // sits on a boundary and not at a column centre.
+                                    currentSelection[0].GetComponent<Item>().positionInColumns = Mathf.RoundToInt(currentSelection[0].transform.position.x / 0.52f) / 2;
+                                    if (Mathf.RoundToInt(currentSelection[0].transform.position.x / 0.52f) % 2 == 0) {
                                         currentSelection[0].GetComponent<Item>().isBetweenColumns = true;
                                     } else {
                                         currentSelection[0].GetComponent<Item>().isBetweenColumns = false;
@@ -575,8 +575,8 @@ public class GEditor : MonoBehaviour {
                     } else {
                         // Same index and boundary rule as a dragged item.
                         // RepositionColumnsAndItems later rebuilds x from these two fields.
-                        addedItem.GetComponent<Item>().positionInColumns = (int)(addedItem.transform.position.x / GEditor.gridSize);
-                        if (addedItem.transform.position.x % GEditor.gridSize == 0) {
+                        addedItem.GetComponent<Item>().positionInColumns = Mathf.RoundToInt(addedItem.transform.position.x / 0.52f) / 2;
+                        if (Mathf.RoundToInt(addedItem.transform.position.x / 0.52f) % 2 == 0) {
                             addedItem.GetComponent<Item>().isBetweenColumns = true;
                         } else {
                             addedItem.GetComponent<Item>().isBetweenColumns = false;

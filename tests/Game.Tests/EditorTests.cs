@@ -319,6 +319,20 @@ public class EditorTests
 	}
 
 	[Fact]
+	public void AnItemDroppedOnAColumnBoundaryStaysOnIt()
+	{
+		using (Play p = Editor())
+		{
+			p.Do("down " + At(12, 6), "move " + At(8, 6), "move " + At(3, 6), "up " + At(3, 6), "wait 1");
+			p.Do("click OnBtnArtSelector", "down Star", "move " + At(17, 3.5f), "move " + At(17.9f, 3.5f), "up " + At(17.9f, 3.5f));
+			Item star = E.items[3].GetComponent<Item>();
+			Assert.Equal(Item.Types.Star, star.type);
+			Assert.Equal(17, star.positionInColumns);
+			Assert.True(star.isBetweenColumns);
+		}
+	}
+
+	[Fact]
 	public void ItemsAreSavedLeftToRight()
 	{
 		using (Play p = Editor())
