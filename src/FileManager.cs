@@ -286,9 +286,12 @@ public class FileManager : MonoBehaviour {
 		case SaveMode.File:
 			FileStream fileStream = new FileStream( files[currentFileSelected], FileMode.Open, FileAccess.Read );
 			BinaryReader binaryReader = new BinaryReader( fileStream );
-			Load(binaryReader);
-			binaryReader.Close();
-			fileStream.Close();
+			try{
+				Load(binaryReader);
+			}finally{
+				binaryReader.Close();
+				fileStream.Close();
+			}
 			// A level loaded from file starts a new undo history, so undo cannot return to the
 			// level that was open before.
 			ResetUndo();
@@ -297,7 +300,7 @@ public class FileManager : MonoBehaviour {
 		case SaveMode.Temp:
 			// The temp file uses the same format as saved levels, so TempSave and TempLoad must
 			// always be used as a pair.
-			fileStream = new FileStream (Application.temporaryCachePath + "tmplevel.lev", FileMode.Open, FileAccess.Read);
+			fileStream = new FileStream (Path.Combine(Application.temporaryCachePath, "tmplevel.lev"), FileMode.Open, FileAccess.Read);
 			binaryReader = new BinaryReader(fileStream);
 			Load(binaryReader);
 			binaryReader.Close();
@@ -449,7 +452,7 @@ public class FileManager : MonoBehaviour {
 			break;
 
 		case SaveMode.Temp:
-			fileStream = new FileStream (Application.temporaryCachePath + "tmplevel.lev", FileMode.Create, FileAccess.ReadWrite);
+			fileStream = new FileStream (Path.Combine(Application.temporaryCachePath, "tmplevel.lev"), FileMode.Create, FileAccess.ReadWrite);
 			binaryWriter = new BinaryWriter(fileStream);
 			Save(binaryWriter);
 			binaryWriter.Close();

@@ -285,11 +285,12 @@ public class GEGenerator : MonoBehaviour
     public void TextBoxColumns()
     {
         string value = uiNumberOfColumnsBox.GetComponent<InputField>().text;
-        // int.Parse throws on text that is not a number, such as a lone "-". An empty box is
-        // ignored, so clearing the field keeps the old value.
-        if (value != string.Empty && numberOfColumns != int.Parse(value))
+        int count;
+        // Text that is not a number, such as a lone "-", and an empty box are ignored, so they
+        // keep the old value.
+        if (value != string.Empty && int.TryParse(value, out count) && numberOfColumns != count)
         {
-            numberOfColumns = int.Parse(value);
+            numberOfColumns = count;
             // The lower bound is enforced before the free-slot cap, so the cap can still push the
             // count below 1.
             if (numberOfColumns < 1)

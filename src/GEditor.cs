@@ -165,10 +165,10 @@ public class GEditor : MonoBehaviour {
 
     /// <summary>
     /// Adds a column at the end, selects it and keeps it hidden until the pointer leaves the UI.
-    /// columnsLength - 1 is taken to be the new column.
+    /// columnsLength - 1 is taken to be the new column, so a full array adds nothing.
     /// </summary>
     public void UpdateOnBtnDownColumnSelector(int textureFileIndex, int textureSpriteIndex) {
-        if (state == State.normal) {
+        if (state == State.normal && columnsLength < columns.Length) {
             Add(Editing.columns);
             Select(columns[columnsLength - 1]);
             currentSelectionSelected = 0;
@@ -181,11 +181,11 @@ public class GEditor : MonoBehaviour {
     }
 
     /// <summary>
-    /// Item counterpart of the column selector. The new item stays hidden until the pointer leaves
-    /// the UI.
+    /// Item counterpart of the column selector, with the same room check. The new item stays hidden
+    /// until the pointer leaves the UI.
     /// </summary>
     public void UpdateOnBtnDownItemSelector(Item.Types type) {
-        if (state == State.normal) {
+        if (state == State.normal && itemsLength < items.Length) {
             Add(Editing.items);
             Select(items[itemsLength - 1]);
             currentSelectionSelected = 0;
