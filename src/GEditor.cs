@@ -165,10 +165,10 @@ public class GEditor : MonoBehaviour {
 
     /// <summary>
     /// Adds a column at the end, selects it and keeps it hidden until the pointer leaves the UI.
-    /// columnsLength - 1 is taken to be the new column.
+    /// columnsLength - 1 is taken to be the new column, so a full array adds nothing.
     /// </summary>
     public void UpdateOnBtnDownColumnSelector(int textureFileIndex, int textureSpriteIndex) {
-        if (state == State.normal) {
+        if (state == State.normal && columnsLength < columns.Length) {
             Add(Editing.columns);
             Select(columns[columnsLength - 1]);
             currentSelectionSelected = 0;
@@ -181,11 +181,11 @@ public class GEditor : MonoBehaviour {
     }
 
     /// <summary>
-    /// Item counterpart of the column selector. The new item stays hidden until the pointer leaves
-    /// the UI.
+    /// Item counterpart of the column selector, with the same room check. The new item stays hidden
+    /// until the pointer leaves the UI.
     /// </summary>
     public void UpdateOnBtnDownItemSelector(Item.Types type) {
-        if (state == State.normal) {
+        if (state == State.normal && itemsLength < items.Length) {
             Add(Editing.items);
             Select(items[itemsLength - 1]);
             currentSelectionSelected = 0;
@@ -409,12 +409,12 @@ public class GEditor : MonoBehaviour {
                             case "Item":
                                 currentSelection[0].transform.localPosition = GridSnapItem(new Vector3(screenWorld.x, screenWorld.y - dragOffset.y, 0));
                                 if (Input.GetMouseButtonUp(0)) {
-                                    // Truncating x / gridSize gives the column index.
-                                    // isBetweenColumns is true only when x is an exact multiple of
-                                    // gridSize, meaning the item sits on a boundary and not at a
-                                    // column centre.
-                                    currentSelection[0].GetComponent<Item>().positionInColumns = (int) (currentSelection[0].transform.position.x / GEditor.gridSize);
-                                    if (currentSelection[0].transform.position.x % GEditor.gridSize == 0) {
+                                    // x counts in half columns (0.52), rounded so that the float
+                                    // error of the snapped x can't drop it a step. Half the count
+                                    // gives the column index, and an even count means the item
+                                    // sits on a boundary and not at a column centre.
+                                    currentSelection[0].GetComponent<Item>().positionInColumns = Mathf.RoundToInt(currentSelection[0].transform.position.x / 0.52f) / 2;
+                                    if (Mathf.RoundToInt(currentSelection[0].transform.position.x / 0.52f) % 2 == 0) {
                                         currentSelection[0].GetComponent<Item>().isBetweenColumns = true;
                                     } else {
                                         currentSelection[0].GetComponent<Item>().isBetweenColumns = false;
@@ -575,8 +575,8 @@ public class GEditor : MonoBehaviour {
                     } else {
                         // Same index and boundary rule as a dragged item.
                         // RepositionColumnsAndItems later rebuilds x from these two fields.
-                        addedItem.GetComponent<Item>().positionInColumns = (int)(addedItem.transform.position.x / GEditor.gridSize);
-                        if (addedItem.transform.position.x % GEditor.gridSize == 0) {
+                        addedItem.GetComponent<Item>().positionInColumns = Mathf.RoundToInt(addedItem.transform.position.x / 0.52f) / 2;
+                        if (Mathf.RoundToInt(addedItem.transform.position.x / 0.52f) % 2 == 0) {
                             addedItem.GetComponent<Item>().isBetweenColumns = true;
                         } else {
                             addedItem.GetComponent<Item>().isBetweenColumns = false;
@@ -1345,7 +1345,7 @@ public class GEditor : MonoBehaviour {
                             newItems[newItemsLength].GetComponent<Item>().SetItemType(go.GetComponent<Item>().type);
                             newItems[newItemsLength].transform.SetParent(itemsContainer.transform, true);
                             newItems[newItemsLength].GetComponent<Item>().positionInColumns = n + dir;
-                            items[n] = null;
+                            items[FindItemIndex(go)] = null;
                             newCurrentSelection.Add(newItems[newItemsLength]);
                             newItemsLength++;
                             break;
@@ -1383,6 +1383,7 @@ public class GEditor : MonoBehaviour {
                     if (items[i] != null) {
                         newItems[newItemsLength] = items[i];
                         items[i] = null;
+                        newItemsLength++;
                     }
                 }
 

@@ -127,6 +127,26 @@ public class EditorTests
 	}
 
 	[Fact]
+	public void DuplicateKeepsEveryItemOnce()
+	{
+		using (Play p = Editor())
+		{
+			// Columns 3..5 without their coins: the coins stay on the originals
+			p.Do("click OnBtnMultipleSelection");
+			p.Do(Enumerable.Range(3, 3).Select(k => "tap " + Col(k)).ToArray());
+			p.Do("click OnBtnDuplicate");
+			Assert.Equal(23, E.columnsLength);
+			Assert.Equal(new[] { 0, 3, 5 }, E.items.Take(E.itemsLength).Select(i => i.GetComponent<Item>().positionInColumns).OrderBy(k => k));
+
+			// The coin on column 3 alone: its copy goes on column 4
+			p.Do("click OnBtnMultipleSelection", "tap " + At(3.64f, 2.5f), "click OnBtnDuplicate");
+			Assert.Equal(new[] { 0, 3, 4, 5 }, E.items.Take(E.itemsLength).Select(i => i.GetComponent<Item>().positionInColumns).OrderBy(k => k));
+			Assert.Equal(4, E.items.Take(E.itemsLength).Distinct().Count());
+			Assert.Equal(0, EngineLoop.ExceptionCount);
+		}
+	}
+
+	[Fact]
 	public void GeneratorSetsTheSelectedColumnsHeightsAlongTheWaveform()
 	{
 		using (Play p = Editor())
@@ -143,6 +163,12 @@ public class EditorTests
 			y = Enumerable.Range(8, 4).Select(k => E.columns[k].transform.position.y).ToArray();
 			Assert.Equal(new[] { 0.71f, 1.62f, 2.6f, 3.57f }, y.Select(v => (float)Math.Round(v, 2)));
 			Assert.Equal(2 / 39f, Play.Find("NumberOfColumnsSlider").GetComponent<UnityEngine.UI.Slider>().value);
+
+			// A column and its coin share one index: there is no span to lay the curve over, so they keep their heights
+			p.Do("click OnBtnMultipleSelection", "click OnBtnMultipleSelection", "tap " + Col(5), "tap " + At(5.72f, 2.5f), "click BtnGenerate");
+			Assert.Equal(2, E.currentSelection.Count);
+			Assert.Equal(2f, E.columns[5].transform.position.y);
+			Assert.Equal(2.5f, E.items[2].transform.position.y);
 		}
 	}
 
@@ -214,6 +240,9 @@ public class EditorTests
 			Assert.Equal("Delete mine?", Play.Text("QuestionContent"));
 			p.Do("click QuestionYes");
 			Assert.False(File.Exists(Level("mine.bytes")) || Play.Active("Files/mine"));
+			p.Do("click BtnNew", "click QuestionYes");
+			Assert.False(Play.Active("QuestionWindow"));
+			Assert.Equal(0, E.columnsLength);
 			p.Do("click BtnClose");
 			Assert.False(Play.Active("FileManagerPanel"));
 			Assert.Equal(GEditor.State.normal, E.state);
@@ -286,6 +315,20 @@ public class EditorTests
 			Assert.Equal(20, E.columnsLength);
 			Assert.Equal(0, EngineLoop.ExceptionCount);
 			Assert.False(Play.Find("uiBtnUndo").GetComponent<uiBtnUndo>().canUndo);
+		}
+	}
+
+	[Fact]
+	public void AnItemDroppedOnAColumnBoundaryStaysOnIt()
+	{
+		using (Play p = Editor())
+		{
+			p.Do("down " + At(12, 6), "move " + At(8, 6), "move " + At(3, 6), "up " + At(3, 6), "wait 1");
+			p.Do("click OnBtnArtSelector", "down Star", "move " + At(17, 3.5f), "move " + At(17.9f, 3.5f), "up " + At(17.9f, 3.5f));
+			Item star = E.items[3].GetComponent<Item>();
+			Assert.Equal(Item.Types.Star, star.type);
+			Assert.Equal(17, star.positionInColumns);
+			Assert.True(star.isBetweenColumns);
 		}
 	}
 
