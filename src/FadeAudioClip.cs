@@ -35,7 +35,7 @@ public class FadeAudioClip : MonoBehaviour
             switch (state)
             {
                 case State.In:
-                    currentAS.volume = Mathf.Lerp(initialValue, endValue, fadeOutTime);
+                    currentAS.volume = Mathf.Lerp(initialValue, endValue, timer / fadeInTime);
                     break;
                 case State.Out:
                     break;
@@ -48,6 +48,7 @@ public class FadeAudioClip : MonoBehaviour
 
         initialValue = initialVolume;
         endValue = endVolume;
+        this.fadeInTime = fadeInTime;
         this.callOnComplete = callOnComplete;
         this.functionToCall = functionToCall;
         
@@ -107,6 +108,7 @@ public class FadeAudioClip : MonoBehaviour
 
     float initialValue;
     float endValue;
+    float fadeInTime;
     float fadeOutTime;
 
     GameObject callOnComplete;

@@ -95,6 +95,8 @@ public class FadeUIGameObject : MonoBehaviour
 
     public void ResetInAndOut(float fadeInTime, float showTime, float fadeOutTime, GameObject callOnComplete, string functionToCall)
     {
+        this.fadeInTime = fadeInTime;
+        this.showTime = showTime;
         this.fadeOutTime = fadeOutTime;
         this.callOnComplete = callOnComplete;
         this.functionToCall = functionToCall;
@@ -105,6 +107,13 @@ public class FadeUIGameObject : MonoBehaviour
             gameObject.SetActive(true);
             gameObject.GetComponent<Image>().CrossFadeColor(new Color(1.0f, 1.0f, 1.0f, 1.0f), fadeInTime, true, true);
             Invoke("FadeDown", fadeInTime + showTime);
+        }
+        else if (GetComponent<MeshRenderer>() != null)
+        {
+            gameObject.SetActive(true);
+            state = State.kIn;
+            timer = 0;
+            Update();
         }
     }
 

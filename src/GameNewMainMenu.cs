@@ -375,8 +375,9 @@ public class GameNewMainMenu : MonoBehaviour
 	public void NewsOnBag()
 	{
 		gBagNews.SetActive(true);
-		// The badge toggles every 0.5 s until BtnBag cancels it. Calling this again stacks a
-		// second repeating invoke.
+		// The badge toggles every 0.5 s until BtnBag cancels it. A blink already running is
+		// cancelled first, so calling this again does not stack a second repeating invoke.
+		CancelInvoke("SwitchIsNew");
 		InvokeRepeating("SwitchIsNew",0.5f,0.5f);
 	}
 

@@ -164,7 +164,7 @@ public class LangManager : MonoBehaviour
 					}
 					else
 					{
-						translation.Add(split[0], split[1].Substring(2));
+						translation.Add(split[0], split[1].Length > 2 ? split[1].Substring(2) : string.Empty);
 					}
 				}
 				else if (split[0] != String.Empty && !translation.ContainsKey(split[0]))

@@ -106,8 +106,8 @@ public class MyTween : MonoBehaviour
                 break;
             case State.AudioPlayerTo:
                 timer += Time.deltaTime;
-                // The interpolated value is written to whatever property parameterName named, but
-                // the start value always comes from aS.volume.
+                // The interpolated value is written to whatever property parameterName named, and
+                // the start value was read from that same property.
                 property.SetValue(aS, ((float)(endValuef - startValuef)) * (timer / duration) + startValuef, null);
                 break;
             case State.AudioMixerVolumeTo:
@@ -141,10 +141,10 @@ public class MyTween : MonoBehaviour
     public void StartVolumeTo(AudioSource aS, string parameterName, float endValue, float duration)
     {
         state = State.AudioPlayerTo;
-        // GetProperty returns null for an unknown name, and every later SetValue then throws.
+        // GetProperty returns null for an unknown name, and reading its start value below then throws.
         property = typeof(AudioSource).GetProperty(parameterName);
         this.aS = aS;
-        startValuef = aS.volume;
+        startValuef = (float)property.GetValue(aS, null);
         endValuef = endValue;
         this.duration = duration;
         timer = 0;

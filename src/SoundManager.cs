@@ -103,8 +103,8 @@ public class SoundManager : MonoBehaviour {
                 if(((SFX)i).ToString() == split[0])
                 {
                     mSoundFX[i] = clip;
-                    // The suffix is parsed with the current culture.
-                    mSoundFXVols[i] = float.Parse(split[1]);
+                    // The suffix is written with a '.' decimal point, so it is parsed culture-free.
+                    mSoundFXVols[i] = float.Parse(split[1], System.Globalization.CultureInfo.InvariantCulture);
 
                     break;
                 }
@@ -266,7 +266,7 @@ public class SoundManager : MonoBehaviour {
                 MyTween.AudioPlayerTo(gMusicPlayer.gameObject,gMusicPlayer,"volume",0,mTransitionTime);
                 
                 naCurrentMusic = clip;
-                Invoke("MusicStartPlay",0.5f);
+                Invoke("MusicStartPlay",mTransitionTime);
             }
         }
         else
@@ -322,7 +322,7 @@ public class SoundManager : MonoBehaviour {
             naCurrentMusic = Resources.Load<AudioClip>("music/" + split[0]);
                         if(naCurrentMusic != null)
             {
-                Invoke("MusicStartPlay",gMusicPlayer.clip.length * gMusicPlayer.pitch);
+                Invoke("MusicStartPlay",gMusicPlayer.clip.length / gMusicPlayer.pitch);
             }
             else
             {

@@ -433,7 +433,7 @@ public class TutorialColumn : Column
         transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, z_in_tutorial_);
 
         RectTransform t1 = gTutorialArrow.GetComponent<RectTransform>();
-        t1.localPosition = new Vector3(t1.localPosition.x, t1.localPosition.y, transform.position.z - kArrowForegroundZ);
+        t1.position = new Vector3(t1.position.x, t1.position.y, transform.position.z - kArrowForegroundZ);
 
     }
 }

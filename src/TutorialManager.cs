@@ -181,6 +181,7 @@ public class TutorialManager : MonoBehaviour {
 	/// </summary>
 	public void Reset ()
 	{
+		CancelInvoke ("EndWaitTime");
 		state = StateInTuto.kNone;
 		EnableFloatingText(false);
 		DisableInputOnColumn();
@@ -1534,6 +1535,7 @@ public class TutorialManager : MonoBehaviour {
 		gTutorialHand.SetActive (false);
 		mTutorialIndex = -1;
 		mTutorialStep = -1;
+		CancelInvoke ("EndWaitTime");
 		state = StateInTuto.kNone;
 		if (mCeilColumns != null) {
 			Destroy (mCeilColumns);

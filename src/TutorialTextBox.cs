@@ -146,12 +146,9 @@ public class TutorialTextBox : MonoBehaviour
 			for( int t = 0 ; t < text.Length ; ++t )
 			{
 				gText.text = text.Substring( 0 , t+1 ) ;
-				if( t > 0 )
-				{
-					// The unwritten rest stays in the string but fully transparent, so the layout
-					// does not shift while typing.
-					gText.text += "<color=#00000000>"+text.Substring( t+1 , text.Length - t - 1 )+"</color>" ;
-				}
+				// The unwritten rest stays in the string but fully transparent, from the first
+				// letter on, so the layout does not shift while typing.
+				gText.text += "<color=#00000000>"+text.Substring( t+1 , text.Length - t - 1 )+"</color>" ;
 				// At velocity 10 each letter waits 0.1 s, so 20 letters take 2 s.
 				yield return new WaitForSeconds(1.0f/velocity);	
 			}

@@ -168,8 +168,8 @@ public class UIAnimationEffects : MonoBehaviour
             mRT.localRotation = mInitialLRotation;
             mRT.localScale = mInitialLScale;
 
-                // Only a fade in leaves alpha below 1, so only then is it forced back to opaque.
-                if(mImage != null && eOnEnable == AnimationsInOut.FadeIn)            
+                // A fade in or an earlier fade out leaves alpha below 1, so then it is forced back to opaque.
+                if(mImage != null && (eOnEnable == AnimationsInOut.FadeIn || eOnDisable == AnimationsInOut.FadeOut))
                     mImage.color = new Color(mImage.color.r, mImage.color.g, mImage.color.b, 1);
         }
     }
@@ -239,8 +239,8 @@ public class UIAnimationEffects : MonoBehaviour
 
         mState = State.kFadeOut;
         mTimer = 0;
+        // Set before Update so a fade that ends in that call clears it; an inactive object has nothing to disable.
+        isDisabling = gameObject.activeInHierarchy;
         Update();
-        // Set after Update so a fade that ends in that call leaves this true.
-        isDisabling = true;
     }
 }

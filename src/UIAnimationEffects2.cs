@@ -137,7 +137,7 @@ public class UIAnimationEffects2 : MonoBehaviour
                     // from the default pose.
                     if (GetComponent<RectTransform>() != null)
                     {
-                        GetComponent<RectTransform>().localScale = Vector2.one;
+                        GetComponent<RectTransform>().localScale = Vector3.one;
                         GetComponent<RectTransform>().localRotation = Quaternion.Euler(Vector3.zero);
                         GetComponent<RectTransform>().localPosition = Vector3.zero;
                     }
@@ -204,6 +204,8 @@ public class UIAnimationEffects2 : MonoBehaviour
         }
         else
         {
+            // Loads the controller when the object was never enabled, as StartAnimation does.
+            Start();
             mAnimController.Play(eOutAnimation.ToString(), 0, 0.0f);
             mAnimController.speed = 1 / eOutDuration;
             mStateHasChanged = true;

@@ -43,11 +43,12 @@ public class UIBagCard : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Restarts the 0.5 s blink whenever the card is shown; also called from SetCard. Calling it
-	/// twice on a new card without CancelInvoke stacks a second repeat.
+	/// Restarts the 0.5 s blink whenever the card is shown; also called from SetCard. A blink
+	/// already running is cancelled first, so a second call does not stack a second repeat.
 	/// </summary>
 	void OnEnable()
 	{
+		CancelInvoke("SwitchIsNewSign");
 		if (mCard != null && mCard.mIsNew)
 		{
 			gIsNew.SetActive(true);

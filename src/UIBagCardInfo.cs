@@ -55,7 +55,7 @@ public class UIBagCardInfo : MonoBehaviour {
 			// "0", e.g. 1.25 shows "+1.3", -2 shows "-2".
 			gUpgradeTime.text = LangManager.GetTranslation("DURATION") +  ":  <color=#ffffff>" + cm.GetDurationCurrentLevel(card.type) + "</color>" + "  <color=#" + greenColor + ">(UP " + cm.GetDurationForUpgrade(card.type).ToString("+####0.#;-####0.#;0") + ")</color>";
 			gUpgradeCoolDown.text = LangManager.GetTranslation("RELOAD") +  ":  <color=#ffffff>" + cm.GetCooldownCurrentLevel(card.type) + "</color>" + "  <color=#" + greenColor + ">(UP " + cm.GetCooldownForUpgrade(card.type).ToString("+####0.#;-####0.#;0") + ")</color>";
-			gUpgradePower.text = cm.GetPowerName(card.type) + ":  <color=#ffffff>" + cm.GetPowerCurrentLevel(card.type).ToString() + "</color>";
+			gUpgradePower.text = cm.GetPowerName(card.type) == string.Empty ? string.Empty : cm.GetPowerName(card.type) + ":  <color=#ffffff>" + cm.GetPowerCurrentLevel(card.type).ToString() + "</color>";
 			if(GameProgress.self.gold >= cm.GetGoldNextLevel(card.type) )
 			{
 				gUpgradeButton.interactable = true;

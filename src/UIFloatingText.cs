@@ -36,10 +36,11 @@ public class UIFloatingText : MonoBehaviour
 	public Text ui_msg_text_;
 
 	void Awake(){
+		// Set here, not in Start: a first SetText activates the object and Start would then run after it.
+		state_ = State.kDisabled;
 	}
 
 	void Start () {
-		state_ = State.kDisabled;
 	}
 
 	void Update () {	

@@ -153,4 +153,19 @@ public class TutorialTests
 			Assert.Equal(0, EngineLoop.ExceptionCount);
 		}
 	}
+
+	[Fact]
+	public void ARestartWhileTheLessonWaitsStartsItAgainAtItsFirstText()
+	{
+		using (Play p = new Play().Do("wait 7", "click BtnWelcomeScreen"))
+		{
+			Read(p);
+			Read(p);
+			// The tap starts a timed step; the restart comes before its second is up
+			Hand(p).Do(LevelTests.TapColumn(6), "click BtnPause", "click BtnRestart");
+			Assert.Equal("First lesson: the pillars move when you touch them.", Read(p));
+			Assert.Equal("Touch the column to move it.", Read(p));
+			Assert.Equal(0, EngineLoop.ExceptionCount);
+		}
+	}
 }
