@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests
@@ -93,6 +94,41 @@ public class MenuTests
 			Assert.Equal("5", Play.Text("StatusGold"));
 			GameProgress.self.Load();
 			Assert.Equal(5, GameProgress.self.gold);
+		}
+	}
+
+	[Fact]
+	public void AButtonThatFadesOutAndZoomsBackInIsOpaqueAgain()
+	{
+		using (Play p = new Play().Do("wait 7"))
+		{
+			GameObject store = Play.Find("BtnStore");
+			UIAnimationEffects fx = store.AddComponent<UIAnimationEffects>();
+			fx.eOnEnable = UIAnimationEffects.AnimationsInOut.ZoomIn;
+			fx.eOnDisable = UIAnimationEffects.AnimationsInOut.FadeOut;
+			p.Do("wait 0.1");
+			MyTools.Deactivate(store);
+			p.Do("wait 1.5");
+			Assert.False(Play.Active("BtnStore"));
+			MyTools.Activate(store);
+			p.Do("wait 1.5");
+			Assert.Equal(1f, store.GetComponent<Image>().color.a);
+			Assert.Equal(0, EngineLoop.ExceptionCount);
+		}
+	}
+
+	[Fact]
+	public void AnAnimatedBadgeNeverShownCanBeHidden()
+	{
+		using (Play p = new Play().Do("wait 7"))
+		{
+			GameObject badge = new GameObject("Badge");
+			badge.SetActive(false);
+			badge.AddComponent<UIAnimationEffects2>().eOutAnimation = UIAnimationEffects2.AnimationsInOut.FadeOut;
+			MyTools.Deactivate(badge);
+			p.Do("wait 1");
+			Assert.False(badge.activeSelf);
+			Assert.Equal(0, EngineLoop.ExceptionCount);
 		}
 	}
 }
