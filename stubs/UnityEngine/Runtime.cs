@@ -92,13 +92,13 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
-		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get; private set; }
 		public static int touchCount => 0;
 		public static bool GetMouseButtonDown(int button) { return down[button]; }
 		public static bool GetMouseButtonUp(int button) { return up[button]; }
-		public static bool GetKey(KeyCode key) { return pressed.Contains(key); }
+		public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
 		public static void SetMousePosition(Vector3 position) { mousePosition = position; }
@@ -109,12 +109,12 @@ namespace UnityEngine
 			if (pressed) down[button] = true; else up[button] = true;
 		}
 		/// <summary>A key pressed and released: GetKeyDown and GetKey true for the next frame.</summary>
-		public static void PressKey(KeyCode key) { keysDown.Add(key); pressed.Add(key); }
+		public static void PressKey(KeyCode key) { keysDown.Add(key); keysHeld.Add(key); }
 
 		internal static void EndFrame()
 		{
 			Array.Clear(down, 0, 3); Array.Clear(up, 0, 3);
-			keysDown.Clear(); pressed.Clear();
+			keysDown.Clear(); keysHeld.Clear();
 		}
 		internal static void Clear() { EndFrame(); Array.Clear(held, 0, 3); mousePosition = Vector3.zero; }
 	}
