@@ -48,12 +48,12 @@ public class MapGenerator : MonoBehaviour
     {
         public int[] next;
 
-        public NextMap(int[] ne)
+        public NextMap(int[] nextTemplates)
         {
-            next = new int[ne.Length];
-            for (int i = 0; i < ne.Length; ++i)
+            next = new int[nextTemplates.Length];
+            for (int i = 0; i < nextTemplates.Length; ++i)
             {
-                next[i] = ne[i];
+                next[i] = nextTemplates[i];
             }
         }
     }
@@ -479,7 +479,7 @@ public class MapGenerator : MonoBehaviour
         {
             if (map.template != kMAP_CLOUDS)
             {
-                int tile_index = 0;
+                int tileIndex = 0;
 
                 foreach (var item in MAP_TILES[map.template])
                 { 
@@ -490,7 +490,7 @@ public class MapGenerator : MonoBehaviour
                     // sprite size so the sprite's top-left sits there.
                     gImage = GameObject.Instantiate(pMapTile, new Vector3(kMapTemplateWidthPixels * mapIndex / 100.0f + col * TILE_SIZE.x, 7.2f - row * TILE_SIZE.y, 4.0f), Quaternion.identity, gMapContainer.transform) as GameObject;
                     gImage.name = pMapTile.name + "-" + mapIndex + "-" + item.Key;
-                    Sprite spr = MyTools.FindSpriteByName(mTileSprites, map.tiles[tile_index]);
+                    Sprite spr = MyTools.FindSpriteByName(mTileSprites, map.tiles[tileIndex]);
                     if (spr != null)
                     {
                         gImage.GetComponent<SpriteRenderer>().sprite = spr;
@@ -502,7 +502,7 @@ public class MapGenerator : MonoBehaviour
                         // Half the sprite size in units, as pixels / 100 / 2.
                         gImage.transform.position += new Vector3(((float)spr.rect.width) / 200.0f, -((float)spr.rect.height) / 200.0f, 0);
                     }
-                    tile_index++;
+                    tileIndex++;
                 }
 
                 if (map.isCloudMap)
@@ -542,7 +542,7 @@ public class MapGenerator : MonoBehaviour
             }
         }
 
-        int prevDotRegion = 0;
+        int slotFirstLevel = 0;
 
         GameProgress.Regions localMapRegion = GameProgress.world[0].region;
         mapIndex = 0;
@@ -558,15 +558,15 @@ public class MapGenerator : MonoBehaviour
                 {
                     // Each slot takes up to 8 consecutive levels, but only those in the current
                     // region; the rest begin the next slot.
-                    if (prevDotRegion + dotIndex < GameProgress.world.Length)
+                    if (slotFirstLevel + dotIndex < GameProgress.world.Length)
                     {
-                        if (GameProgress.world[prevDotRegion + dotIndex].region == localMapRegion)
+                        if (GameProgress.world[slotFirstLevel + dotIndex].region == localMapRegion)
                         {
                             int col = map_dot_tiles_[map.template, dotIndex] % kColsPerMap; //0 <= col <= 5
                             int row = map_dot_tiles_[map.template, dotIndex] / kRowsPerMap;//0 <= row <= 5
 
                             gImage = GameObject.Instantiate(pMapDot, new Vector3(kMapTemplateWidthPixels * mapIndex / 100.0f + col * TILE_SIZE.x, 7.2f - row * TILE_SIZE.y, 3.0f), Quaternion.identity, gMapPathContainer.transform) as GameObject;
-                            gImage.name = pMapDot.name + "-" + (prevDotRegion + dotIndex) + "-" + map_dot_tiles_[map.template, dotIndex];
+                            gImage.name = pMapDot.name + "-" + (slotFirstLevel + dotIndex) + "-" + map_dot_tiles_[map.template, dotIndex];
                             gImage.transform.position += new Vector3((TILE_SIZE.x / 2.0f), -(TILE_SIZE.y / 2.0f), 0);
 
 
@@ -576,11 +576,11 @@ public class MapGenerator : MonoBehaviour
 
                                 // Click handlers only in play mode; edit-mode builds show the dots
                                 // only.
-                                button.Set(UIButtonOnX.EventTypes.ColliderClick, WdwStory.self.gameObject, "BtnNewMapDot", prevDotRegion + dotIndex);
+                                button.Set(UIButtonOnX.EventTypes.ColliderClick, WdwStory.self.gameObject, "BtnNewMapDot", slotFirstLevel + dotIndex);
                             }
-                            mLevelDots[prevDotRegion + dotIndex] = gImage;
+                            mLevelDots[slotFirstLevel + dotIndex] = gImage;
 
-                            gImage.GetComponent<UIMapDotNew>().gLevelNumber.text = (prevDotRegion + dotIndex).ToString();
+                            gImage.GetComponent<UIMapDotNew>().gLevelNumber.text = (slotFirstLevel + dotIndex).ToString();
                         }
                     }
                 }
@@ -589,19 +589,19 @@ public class MapGenerator : MonoBehaviour
                 // every slot pass.
                 mLevelDots[0].GetComponent<UIMapDotNew>().gLevelNumber.text = LangManager.GetTranslation("TUTORIAL");
 
-                prevDotRegion += kMaxDotsPerMap;
+                slotFirstLevel += kMaxDotsPerMap;
 
-                // After a region change, rewinds prevDotRegion to just past the last level of the
+                // After a region change, rewinds slotFirstLevel to just past the last level of the
                 // finished region so the next slot starts with the new region's first level. E.g.
                 // region ending at level 5: 8 becomes 6.
-                if (prevDotRegion < GameProgress.world.Length && GameProgress.world[prevDotRegion].region != localMapRegion)
+                if (slotFirstLevel < GameProgress.world.Length && GameProgress.world[slotFirstLevel].region != localMapRegion)
                 {
-                    for (int i = prevDotRegion - 1; i > 0; --i)
+                    for (int i = slotFirstLevel - 1; i > 0; --i)
                     {
                         if (GameProgress.world[i].region == localMapRegion)
                         {
-                            prevDotRegion = i + 1;
-                            localMapRegion = GameProgress.world[prevDotRegion].region;
+                            slotFirstLevel = i + 1;
+                            localMapRegion = GameProgress.world[slotFirstLevel].region;
                             break;
                         }
                     }

@@ -116,11 +116,11 @@ public class WdwChest : MonoBehaviour
             }
         }
 
-        Chest cf = ChestManager.self.mFreeChest;
-        Chest cs = ChestManager.self.mSkullChest;
-        if (cf.mState == Chest.State.Regenerating)
+        Chest freeChest = ChestManager.self.mFreeChest;
+        Chest skullChest = ChestManager.self.mSkullChest;
+        if (freeChest.mState == Chest.State.Regenerating)
         {
-            TimeSpan t = cf.GetOpenTime();
+            TimeSpan t = freeChest.GetOpenTime();
             if (t.TotalMinutes > 0)
             {
                 if (t.TotalMinutes > 59)
@@ -134,9 +134,9 @@ public class WdwChest : MonoBehaviour
             }
         }
 
-        if (cs.mState == Chest.State.Regenerating)
+        if (skullChest.mState == Chest.State.Regenerating)
         {
-            TimeSpan t = cs.GetOpenTime();
+            TimeSpan t = skullChest.GetOpenTime();
             if (t.TotalMinutes > 0)
             {
                 if (t.TotalMinutes > 59)
@@ -561,11 +561,11 @@ public class WdwChest : MonoBehaviour
             gFreeArk.gameObject.SetActive(true);
             gSkullArk.gameObject.SetActive(true);
 
-            Chest cf = ChestManager.self.mFreeChest;
-            Chest cs = ChestManager.self.mSkullChest;
+            Chest freeChest = ChestManager.self.mFreeChest;
+            Chest skullChest = ChestManager.self.mSkullChest;
             // The free chest is only drawn for Regenerating and Unlocked. Any other state leaves
             // its previous visuals in place.
-            switch (cf.mState)
+            switch (freeChest.mState)
             {
                 case Chest.State.Regenerating:
                     gFreeArk.gImage.transform.parent.GetComponent<UIAnimationEffects2>().Set(UIAnimationEffects2.AnimationsInOut.None, 1, UIAnimationEffects2.AnimationsLoop.None, 1, UIAnimationEffects2.AnimationsInOut.None, 1);
@@ -580,7 +580,7 @@ public class WdwChest : MonoBehaviour
                 case Chest.State.Unlocked:
                     gFreeArk.gImage.transform.parent.GetComponent<UIAnimationEffects2>().Set(UIAnimationEffects2.AnimationsInOut.None, 1, UIAnimationEffects2.AnimationsLoop.Jump, 1, UIAnimationEffects2.AnimationsInOut.None, 1);
 
-                    gFreeArk.gImage.sprite = cf.GetSpriteClosed();
+                    gFreeArk.gImage.sprite = freeChest.GetSpriteClosed();
                     gFreeArk.gImage.SetNativeSize();
                     gFreeArk.GetComponent<Image>().color = eBgChestUnlocked;
                     gFreeArk.gStatusText.text = LangManager.GetTranslation("OPEN") + "\n" + LangManager.GetTranslation("NOW");
@@ -588,7 +588,7 @@ public class WdwChest : MonoBehaviour
                     break;
             }
 
-            switch (cs.mState)
+            switch (skullChest.mState)
             {
                 case Chest.State.Regenerating:
                     gSkullArk.gImage.transform.parent.GetComponent<UIAnimationEffects2>().Set(UIAnimationEffects2.AnimationsInOut.None, 1, UIAnimationEffects2.AnimationsLoop.None, 1, UIAnimationEffects2.AnimationsInOut.None, 1);
@@ -608,7 +608,7 @@ public class WdwChest : MonoBehaviour
                     gSkullArk.gStatusText.gameObject.SetActive(false);
                     gSkullArk.gSkullBar.gameObject.SetActive(true);
 
-                    gSkullArk.gImage.sprite = cs.GetSpriteClosed();
+                    gSkullArk.gImage.sprite = skullChest.GetSpriteClosed();
                     gSkullArk.gImage.SetNativeSize();
                     gSkullArk.GetComponent<Image>().color = Color.white;
                     gSkullArk.gTimeText.color = eBgChestUnlocking;
@@ -618,7 +618,7 @@ public class WdwChest : MonoBehaviour
                     if (mStarsToSkullChest > 0)
                         RunSkullStarsAnimation();
                     else
-                        gSkullArk.gSkullBar.Set(cs.mSkullsCollected, Chest.SKULL_CHEST_REQUIRED_STARS);
+                        gSkullArk.gSkullBar.Set(skullChest.mSkullsCollected, Chest.SKULL_CHEST_REQUIRED_STARS);
 
                     break;
                 case Chest.State.Unlocked:
@@ -629,14 +629,14 @@ public class WdwChest : MonoBehaviour
                         RunSkullStarsAnimation();
                     else
                     {
-                        gSkullArk.gSkullBar.Set(cs.mSkullsCollected, Chest.SKULL_CHEST_REQUIRED_STARS);
+                        gSkullArk.gSkullBar.Set(skullChest.mSkullsCollected, Chest.SKULL_CHEST_REQUIRED_STARS);
 
                         gSkullArk.gImage.transform.parent.GetComponent<UIAnimationEffects2>().Set(UIAnimationEffects2.AnimationsInOut.None, 1, UIAnimationEffects2.AnimationsLoop.Jump, 1, UIAnimationEffects2.AnimationsInOut.None, 1);
 
                         gSkullArk.gSkullBar.gameObject.SetActive(false);
                         gSkullArk.gStatusText.gameObject.SetActive(true);
 
-                        gSkullArk.gImage.sprite = cs.GetSpriteClosed();
+                        gSkullArk.gImage.sprite = skullChest.GetSpriteClosed();
                         gSkullArk.gImage.SetNativeSize();
                         gSkullArk.GetComponent<Image>().color = eBgChestUnlocked;
                         gSkullArk.gStatusText.text = LangManager.GetTranslation("OPEN") + "\n" + LangManager.GetTranslation("NOW");

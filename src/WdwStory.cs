@@ -40,7 +40,7 @@ public class WdwStory : MonoBehaviour {
     // MOVEMENT
     private MouseState                      mMouseState;
     private Vector3                         mDragCameraInitialPos;
-    private Vector3                         mDrgMouseInitialPosition;
+    private Vector3                         mDragMouseInitialPosition;
     private float                           mMouseSpeed;
 
     // ANIMATIONS
@@ -116,7 +116,7 @@ public class WdwStory : MonoBehaviour {
             case MouseState.Normal:
 			    // Clicar para mover camara
 			    if(Input.GetMouseButtonDown(0) && !tIsOverWindow) {
-				    mDrgMouseInitialPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+				    mDragMouseInitialPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                     mDragCameraInitialPos = Camera.main.transform.position;
 				    mMouseState = MouseState.DownLock;
 			    }
@@ -126,7 +126,7 @@ public class WdwStory : MonoBehaviour {
 				    mMouseState = MouseState.Normal;
 				    break;
 			    }
-			    if((Camera.main.ScreenToWorldPoint(Input.mousePosition) - mDrgMouseInitialPosition).magnitude > 0.4f) {
+			    if((Camera.main.ScreenToWorldPoint(Input.mousePosition) - mDragMouseInitialPosition).magnitude > 0.4f) {
 				    mMouseState = MouseState.Down;
 				    break;
 			    }
@@ -134,7 +134,7 @@ public class WdwStory : MonoBehaviour {
             case MouseState.Down:
                 mMouseSpeed = Camera.main.transform.position.x;
                 Camera.main.transform.position = mDragCameraInitialPos;
-                Camera.main.transform.position = CameraPositionClamp(mDragCameraInitialPos + (mDrgMouseInitialPosition.x - Camera.main.ScreenToWorldPoint(Input.mousePosition).x)*Vector3.right);
+                Camera.main.transform.position = CameraPositionClamp(mDragCameraInitialPos + (mDragMouseInitialPosition.x - Camera.main.ScreenToWorldPoint(Input.mousePosition).x)*Vector3.right);
                 
                 mMouseSpeed = Camera.main.transform.position.x - mMouseSpeed;
                 
@@ -146,7 +146,7 @@ public class WdwStory : MonoBehaviour {
                 break;
             case MouseState.Inertia:
                 if(Input.GetMouseButtonDown(0) && !tIsOverWindow) {
-				    mDrgMouseInitialPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+				    mDragMouseInitialPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                     mDragCameraInitialPos = Camera.main.transform.position;
 				    mMouseState = MouseState.DownLock;
 				    break;
