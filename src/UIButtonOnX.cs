@@ -34,7 +34,7 @@ public class UIButtonOnX : MonoBehaviour,
     }
 
     // Programado
-    GameObject obj;
+    GameObject receiver;
     string funcName;
     int value1;
     int value2;
@@ -59,7 +59,7 @@ public class UIButtonOnX : MonoBehaviour,
     /// </summary>
     public void Set(EventTypes eventType, GameObject sendTo, string functionName, int value)
     {
-        obj = sendTo;
+        receiver = sendTo;
         funcName = functionName;
         value1 = value;
         currentEventType = eventType;
@@ -67,7 +67,7 @@ public class UIButtonOnX : MonoBehaviour,
     }
     public void Set(EventTypes eventType, GameObject sendTo, string functionName, int value1, int value2)
     {
-        obj = sendTo;
+        receiver = sendTo;
         funcName = functionName;
         this.value1 = value1;
         this.value2 = value2;
@@ -79,16 +79,16 @@ public class UIButtonOnX : MonoBehaviour,
     {
         if (usingOneValue)
         {
-            if (obj != null)
+            if (receiver != null)
             {
-                obj.SendMessage(funcName, value1);
+                receiver.SendMessage(funcName, value1);
             }
         }
         else
         {
-            if (obj != null)
+            if (receiver != null)
             {
-                obj.SendMessage(funcName, new TwoIntegers(value1, value2));
+                receiver.SendMessage(funcName, new TwoIntegers(value1, value2));
             }
         }
     }

@@ -14,7 +14,7 @@ public class UIButtonTextColor : MonoBehaviour, IPointerDownHandler, IPointerUpH
 	public Color pressed;
 	private Text theText;
 
-  public void OnPointerEnter(PointerEventData enentData) {
+  public void OnPointerEnter(PointerEventData eventData) {
 		theText.color = hover;
   }
 
