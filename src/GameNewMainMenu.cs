@@ -65,7 +65,7 @@ public class GameNewMainMenu : MonoBehaviour
 	void Start () 
 	{
 		// Config actual mobile display
-		if((float)(Screen.width / (float)Screen.height) < 1.6f)
+		if(Screen.width / (float)Screen.height < 1.6f)
 		{
 			// The view is widened for screens narrower than 16:10. For a 4:3 screen (1.333) the
 			// size is scaled by 1.6/1.333 = 1.2, which keeps the horizontal extent fixed. The
@@ -214,8 +214,8 @@ public class GameNewMainMenu : MonoBehaviour
 
 		// The old window is hidden before the new one is shown, so reselecting the current tab
 		// still leaves it visible.
-		GetMainMenuWdwByIndex((MainMenus)mCurrentActiveMenu).SetActive(false);
-		GetMainMenuWdwByIndex((MainMenus)changeTo).SetActive(true);
+		GetMainMenuWdwByIndex(mCurrentActiveMenu).SetActive(false);
+		GetMainMenuWdwByIndex(changeTo).SetActive(true);
 
 
 		switch(changeTo)
@@ -332,7 +332,7 @@ public class GameNewMainMenu : MonoBehaviour
 
 	public void LevelCompleted()
 	{
-		wdwStory.GetComponent<WdwStory>().LevelCompleted();
+		wdwStory.LevelCompleted();
 		BtnMenu();
 	}
 		
@@ -400,7 +400,7 @@ public class GameNewMainMenu : MonoBehaviour
 		wdwDeleteProgress.SetActive(false);
 		GameProgress.self.ResetAllProgress();
 		GameProgress.self.Save();
-		wdwStory.GetComponent<WdwStory>().Reset();
+		wdwStory.Reset();
 		// The menus are toggled off and on so the reset progress is shown again.
 		wdwMainMenus.SetActive(false);
 		wdwMainMenus.SetActive(true);

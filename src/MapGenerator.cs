@@ -500,7 +500,7 @@ public class MapGenerator : MonoBehaviour
                             gImage.GetComponent<SpriteRenderer>().flipX = true;
                         }
                         // Half the sprite size in units, as pixels / 100 / 2.
-                        gImage.transform.position += new Vector3(((float)spr.rect.width) / 200.0f, -((float)spr.rect.height) / 200.0f, 0);
+                        gImage.transform.position += new Vector3(spr.rect.width / 200.0f, -spr.rect.height / 200.0f, 0);
                     }
                     tileIndex++;
                 }
