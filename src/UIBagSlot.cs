@@ -35,7 +35,6 @@ public class UIBagSlot : MonoBehaviour {
 	public void Refresh()
 	{
 		mCard = mSlot.card;
-		Card card = mCard;
 		switch(mSlot.state)
 		{
 			case HandBagManager.HandbagSlot.State.kDisabled:
@@ -44,7 +43,7 @@ public class UIBagSlot : MonoBehaviour {
 				uiItemImage.gameObject.SetActive(false);
 			break;
 			default:
-				if(card==null)
+				if(mCard==null)
 				{
 					uiBuyText.SetActive(false);
 					GetComponent<Image>().sprite = tDefaultSlotSprite;
@@ -53,15 +52,14 @@ public class UIBagSlot : MonoBehaviour {
 				{
 					uiBuyText.SetActive(false);
 				
-					mCard = card;
-					GetComponent<Image>().sprite = card.GetBackGroundSprite();
+					GetComponent<Image>().sprite = mCard.GetBackGroundSprite();
 					uiItemImage.gameObject.SetActive(true);
 					
-					uiItemImage.sprite = card.GetPowerUpSprite();
+					uiItemImage.sprite = mCard.GetPowerUpSprite();
 					uiItemImage.SetNativeSize();
 				
 					// Level is stored zero-based, so level 0 displays as "LEVEL 1".
-					uiLevelText.text = LangManager.GetTranslation("LEVEL")+" "+(card.level+1);
+					uiLevelText.text = LangManager.GetTranslation("LEVEL")+" "+(mCard.level+1);
 				}
 			break;
 		}
