@@ -385,7 +385,7 @@ public class FileManager : MonoBehaviour {
 					// Items whose x lies within 0.1 of a multiple of 1.04 are treated as sitting
 					// between columns. For example, x = 2.08 gives a remainder of 0 and counts as
 					// between columns.
-					if(editor.items[k].transform.position.x % 1.04f < 0.1f ){
+					if(editor.items[k].transform.position.x % GEditor.gridSize < 0.1f ){
 						editor.items[k].GetComponent<Item>().isBetweenColumns = true;
 					}else{
 						editor.items[k].GetComponent<Item>().isBetweenColumns = false;

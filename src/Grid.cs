@@ -12,6 +12,6 @@ public class Grid : MonoBehaviour
     {
 		// Wraps the grid every 1.04 units against the parent's position, so a finite grid seems
 		// endless; at x=3.12 the offset is 0.
-		transform.localPosition = new Vector3(-transform.parent.position.x % 1.04f, -transform.parent.position.y % 1.04f, 1.0f);
+		transform.localPosition = new Vector3(-transform.parent.position.x % GEditor.gridSize, -transform.parent.position.y % GEditor.gridSize, 1.0f);
     }
 }
