@@ -37,7 +37,7 @@ public class DecorationSelector : MonoBehaviour {
 
 		foreach(Sprite i in spriteList){
 			// We must instantiate a gameobject to allow Click() event
-			GameObject o = Instantiate(decorationUIPrefab) as GameObject;
+			GameObject o = Instantiate(decorationUIPrefab);
 			RectTransform oTransform = o.GetComponent<RectTransform>();
 			
 			// Set panel hierarchy
@@ -52,7 +52,7 @@ public class DecorationSelector : MonoBehaviour {
 
 			// Set sprite as gameobject prefab for instance sprite
 			Image s = o.GetComponent<Image>();
-			s.sprite = (Sprite)i;
+			s.sprite = i;
 			s.SetNativeSize();
 
 			// Position objects in a packed fashion

@@ -74,7 +74,7 @@ public class FileManager : MonoBehaviour {
 			int k = 0;
 			do{
 				// Must instantiate to receiving events
-				f = Instantiate(fileButtonPrefab) as GameObject;
+				f = Instantiate(fileButtonPrefab);
 				f.transform.SetParent(filesPanel.transform, false);
 				// Calculate position since rect is not correct after instance
 				f.transform.localPosition += Vector3.down * 60 * k;

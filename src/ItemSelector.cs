@@ -37,7 +37,7 @@ public class ItemSelector : MonoBehaviour
 
         for (int i = 0; i < Item.spriteIndex.Length; i++)
 		{
-			GameObject itemUI = (GameObject)Instantiate(itemUIPrefab);
+			GameObject itemUI = Instantiate(itemUIPrefab);
 			RectTransform rectPrefab = itemUI.GetComponent<RectTransform>();
 			
 			itemUI.transform.SetParent(contentPanel.transform, false);
