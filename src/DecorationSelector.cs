@@ -35,7 +35,7 @@ public class DecorationSelector : MonoBehaviour {
 		float h = 0;
 		float offsetX = 0;
 
-		foreach(Sprite i in spriteList){
+		foreach(Sprite sprite in spriteList){
 			// We must instantiate a gameobject to allow Click() event
 			GameObject o = Instantiate(decorationUIPrefab);
 			RectTransform oTransform = o.GetComponent<RectTransform>();
@@ -52,7 +52,7 @@ public class DecorationSelector : MonoBehaviour {
 
 			// Set sprite as gameobject prefab for instance sprite
 			Image s = o.GetComponent<Image>();
-			s.sprite = i;
+			s.sprite = sprite;
 			s.SetNativeSize();
 
 			// Position objects in a packed fashion

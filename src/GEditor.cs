@@ -355,8 +355,8 @@ public class GEditor : MonoBehaviour {
             // The press counts as a camera drag after 0.2 units of movement. A release before then
             // clears the selection.
             case State.mousedownEmptyArea:
-                Vector3 diff2 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                if (Mathf.Abs(diff2.x - dragOffset.x) > 0.2f || Mathf.Abs(diff2.y - dragOffset.y) > 0.2f) {
+                Vector3 mouseWorldPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                if (Mathf.Abs(mouseWorldPosition.x - dragOffset.x) > 0.2f || Mathf.Abs(mouseWorldPosition.y - dragOffset.y) > 0.2f) {
                     state = State.draggingCamera;
                     dragOffset = currentSelectedPosition - dragOffset;
                 } else {
@@ -615,17 +615,17 @@ public class GEditor : MonoBehaviour {
             case "Column":
                 GameObject theSelector = Instantiate(prefabSelectionIndicator);
                 theSelector.transform.SetParent(go.transform, false);
-                RectTransform sSizeDeltaTrans = theSelector.GetComponent<RectTransform>();
-                sSizeDeltaTrans.sizeDelta = new Vector2(GEditor.gridSize, 7.68f);
-                sSizeDeltaTrans.localPosition = new Vector3(0.52f, -3.84f, -1f);
+                RectTransform selectorTransform = theSelector.GetComponent<RectTransform>();
+                selectorTransform.sizeDelta = new Vector2(GEditor.gridSize, 7.68f);
+                selectorTransform.localPosition = new Vector3(0.52f, -3.84f, -1f);
 
                 break;
             case "Item":
                 theSelector = Instantiate(prefabSelectionIndicatorCircle);
                 theSelector.transform.SetParent(go.transform, false);
-                sSizeDeltaTrans = theSelector.GetComponent<RectTransform>();
-                sSizeDeltaTrans.sizeDelta = new Vector2(1f, 1f);
-                sSizeDeltaTrans.localPosition = new Vector3(0f, 0f, -1f);
+                selectorTransform = theSelector.GetComponent<RectTransform>();
+                selectorTransform.sizeDelta = new Vector2(1f, 1f);
+                selectorTransform.localPosition = new Vector3(0f, 0f, -1f);
                 break;
 
         }
@@ -898,18 +898,18 @@ public class GEditor : MonoBehaviour {
         return -1;
     }
 
-    int FindDecorationIndex(GameObject column) {
+    int FindDecorationIndex(GameObject decoration) {
         for (int i = 0; i < decorationsLength; i++) {
-            if (decorations[i] == column) {
+            if (decorations[i] == decoration) {
                 return i;
             }
         }
         return -1;
     }
 
-    public int FindItemIndex(GameObject column) {
+    public int FindItemIndex(GameObject item) {
         for (int i = 0; i < itemsLength; i++) {
-            if (items[i] == column) {
+            if (items[i] == item) {
                 return i;
             }
         }
@@ -1199,16 +1199,16 @@ public class GEditor : MonoBehaviour {
     /// on a moved column are renumbered to its new index.
     /// </summary>
     public void OnBtnDelete() {
-        int delCo = 0;
-        int delIt = 0;
+        int deletedColumns = 0;
+        int deletedItems = 0;
         foreach (GameObject go in currentSelection) {
             switch (go.tag) {
                 case "Column":
-                    delCo++;
+                    deletedColumns++;
                     columns[FindColumnIndex(go)] = null;
                     break;
                 case "Item":
-                    delIt++;
+                    deletedItems++;
                     Debug.Log("il="+ itemsLength + "Item index=" + FindItemIndex(go));
                     items[FindItemIndex(go)] = null;
                     break;
@@ -1230,7 +1230,7 @@ public class GEditor : MonoBehaviour {
         }
         // The lengths shrink only after compaction, because the compaction loops need the old
         // lengths to reach the moved entries.
-        itemsLength -= delIt;
+        itemsLength -= deletedItems;
 
         //arreglar columnas
 
@@ -1246,7 +1246,7 @@ public class GEditor : MonoBehaviour {
                 }
             }
         }
-        columnsLength -= delCo;
+        columnsLength -= deletedColumns;
 
         // Objects are destroyed only after the array work, since FindColumnIndex and FindItemIndex
         // compare against them.

@@ -32,8 +32,8 @@ public class ItemSelector : MonoBehaviour
 	/// </summary>
 	void LoadItems()
 	{
-        int rOffsetPixelsX = 110; //offset to center items in panel
-        int rNumbColumnsY = 2;
+        int offsetPixels = 110; //offset to center items in panel
+        int rowsPerColumn = 2;
 
         for (int i = 0; i < Item.spriteIndex.Length; i++)
 		{
@@ -55,16 +55,16 @@ public class ItemSelector : MonoBehaviour
 			Image img = itemUI.GetComponent<Image>();
 			img.sprite = sprites[Item.spriteIndex[i]] as Sprite;
 
-            rectPrefab.localPosition = new Vector3(rOffsetPixelsX * (i / rNumbColumnsY), -(rOffsetPixelsX) * ((i % rNumbColumnsY) + 1), 0.0f);
+            rectPrefab.localPosition = new Vector3(offsetPixels * (i / rowsPerColumn), -(offsetPixels) * ((i % rowsPerColumn) + 1), 0.0f);
         }
 
         RectTransform scrollTransform = contentPanel.GetComponent<RectTransform>();
         // One extra column is added when the count is odd. Seven items give four columns, a 440
         // pixel content width.
-        if (Item.spriteIndex.Length % rNumbColumnsY > 0)
-            scrollTransform.sizeDelta = new Vector2((Item.spriteIndex.Length / rNumbColumnsY + 1) * rOffsetPixelsX, scrollTransform.sizeDelta.y);
+        if (Item.spriteIndex.Length % rowsPerColumn > 0)
+            scrollTransform.sizeDelta = new Vector2((Item.spriteIndex.Length / rowsPerColumn + 1) * offsetPixels, scrollTransform.sizeDelta.y);
         else
-            scrollTransform.sizeDelta = new Vector2((Item.spriteIndex.Length / rNumbColumnsY) * rOffsetPixelsX, scrollTransform.sizeDelta.y);
+            scrollTransform.sizeDelta = new Vector2((Item.spriteIndex.Length / rowsPerColumn) * offsetPixels, scrollTransform.sizeDelta.y);
     }
 
 	void OnClickElement(int element)

@@ -85,10 +85,10 @@ public class uiBtnUndo : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, 
 		{
 			// The screen position is divided by the lossy scale so the 64 unit threshold works in
 			// the button's own unscaled units.
-			Vector2 mPoint = new Vector2(ped.position.x / GetComponent<RectTransform>().lossyScale.x, ped.position.y / GetComponent<RectTransform>().lossyScale.y);
+			Vector2 point = new Vector2(ped.position.x / GetComponent<RectTransform>().lossyScale.x, ped.position.y / GetComponent<RectTransform>().lossyScale.y);
 			
 			// Redo
-			if(mPoint.x > 64)
+			if(point.x > 64)
 			{
 				gFileManager.Redo();
 			}
