@@ -67,29 +67,29 @@ public class GEGenerator : MonoBehaviour
             editor.SortCurrentSelection();
             // Columns are indexed by their position in the editor. Items use positionInColumns, so
             // mixed selections share one index space.
-            int firstGameObject = 0, lastGameObject = 0;
+            int firstIndex = 0, lastIndex = 0;
             switch (editor.currentSelection[0].tag)
             {
                 case "Column":
-                    firstGameObject = editor.FindColumnIndex(editor.currentSelection[0]);
+                    firstIndex = editor.FindColumnIndex(editor.currentSelection[0]);
                     break;
                 case "Item":
-                    firstGameObject = editor.currentSelection[0].GetComponent<Item>().positionInColumns;
+                    firstIndex = editor.currentSelection[0].GetComponent<Item>().positionInColumns;
                     break;
             }
-            lastGameObject = editor.currentSelection.Count - 1;
-            switch (editor.currentSelection[lastGameObject].tag)
+            lastIndex = editor.currentSelection.Count - 1;
+            switch (editor.currentSelection[lastIndex].tag)
             {
                 case "Column":
-                    lastGameObject = editor.FindColumnIndex(editor.currentSelection[lastGameObject]);
+                    lastIndex = editor.FindColumnIndex(editor.currentSelection[lastIndex]);
                     break;
                 case "Item":
-                    lastGameObject = editor.currentSelection[lastGameObject].GetComponent<Item>().positionInColumns;
+                    lastIndex = editor.currentSelection[lastIndex].GetComponent<Item>().positionInColumns;
                     break;
             }
             // This overwrites the slider value with the span of the selection. Gaps in the
             // selection still count, so each object lands on the curve by its true position.
-            numberOfColumns = lastGameObject - firstGameObject + 1;
+            numberOfColumns = lastIndex - firstIndex + 1;
             if (numberOfColumns < 2 && waveform != Waveforms.Linear && waveform != Waveforms.Randomize)
             {
                 return;
@@ -99,10 +99,10 @@ public class GEGenerator : MonoBehaviour
                 switch (go.tag)
                 {
                     case "Column":
-                        go.transform.localPosition = editor.GridSnapColumn(new Vector3(go.transform.localPosition.x, GenerateYValue(editor.FindColumnIndex(go) - firstGameObject), go.transform.localPosition.z));
+                        go.transform.localPosition = editor.GridSnapColumn(new Vector3(go.transform.localPosition.x, GenerateYValue(editor.FindColumnIndex(go) - firstIndex), go.transform.localPosition.z));
                         break;
                     case "Item":
-                        go.transform.localPosition = editor.GridSnapItem(new Vector3(go.transform.localPosition.x, GenerateYValue(go.GetComponent<Item>().positionInColumns - firstGameObject), go.transform.localPosition.z));
+                        go.transform.localPosition = editor.GridSnapItem(new Vector3(go.transform.localPosition.x, GenerateYValue(go.GetComponent<Item>().positionInColumns - firstIndex), go.transform.localPosition.z));
                         break;
                 }
             }
@@ -113,7 +113,7 @@ public class GEGenerator : MonoBehaviour
         }
     }
 
-    private float GenerateYValue(int iterator)
+    private float GenerateYValue(int index)
     {
         float value = 0;
         float difference = upperPoint - lowerPoint;
@@ -126,27 +126,27 @@ public class GEGenerator : MonoBehaviour
                 // numberOfColumns - 1 is zero when the selection spans one index. For a nonzero
                 // difference this divides a float by zero and gives infinity (or NaN at index 0).
                 // BtnGenerate only calls this when the selection spans more than one index.
-                value = (difference / (numberOfColumns - 1)) * iterator;
+                value = (difference / (numberOfColumns - 1)) * index;
                 break;
             case Waveforms.LinearDown:
-                value = (difference / (numberOfColumns - 1)) * (numberOfColumns - iterator - 1);
+                value = (difference / (numberOfColumns - 1)) * (numberOfColumns - index - 1);
                 break;
             case Waveforms.SineDownFast:
                 // SinZeroToOne maps 0..1 to a quarter sine, so the drop is steep at the end and
-                // flat at the start. Example: 5 columns, iterator 2, gives sin(pi/4) ≈ 0.707, so
+                // flat at the start. Example: 5 columns, index 2, gives sin(pi/4) ≈ 0.707, so
                 // value ≈ 0.293 * difference.
-                value = difference - (difference * (SinZeroToOne((float)iterator / (numberOfColumns - 1))));
+                value = difference - (difference * (SinZeroToOne((float)index / (numberOfColumns - 1))));
                 break;
             case Waveforms.SineDownSlow:
                 // Uses the mirrored index, so the first column gets the full difference and the
                 // last gets zero.
-                value = difference * (SinZeroToOne((float)(numberOfColumns - iterator - 1) / (numberOfColumns - 1)));
+                value = difference * (SinZeroToOne((float)(numberOfColumns - index - 1) / (numberOfColumns - 1)));
                 break;
             case Waveforms.SineUpFast:
-                value = difference * (SinZeroToOne((float)iterator / (numberOfColumns - 1)));
+                value = difference * (SinZeroToOne((float)index / (numberOfColumns - 1)));
                 break;
             case Waveforms.SineUpSlow:
-                value = difference - (difference * (SinZeroToOne((float)(numberOfColumns - iterator - 1) / (numberOfColumns - 1))));
+                value = difference - (difference * (SinZeroToOne((float)(numberOfColumns - index - 1) / (numberOfColumns - 1))));
                 break;
         }
         // Offsets by lowerPoint, then scales by 7.2. Example: lower 0.2, upper 0.8, LinearUp at

@@ -678,18 +678,18 @@ public class GEditor : MonoBehaviour {
     /// </summary>
     void ExecuteMovement() {
         //Search diff on selected item from origin 
-        int newXPosition = 0;
+        int columnShift = 0;
         switch (currentSelection[currentSelectionSelected].tag) {
             case "Column":
                 // Column shift in slots is the snapped x divided by gridSize, minus the old index.
                 // Example: a column at index 3 dropped at x = 6.24 gives 6 - 3 = +3.
-                newXPosition = Mathf.RoundToInt(currentSelection[currentSelectionSelected].transform.position.x / gridSize) - FindColumnIndex(currentSelection[currentSelectionSelected]);
+                columnShift = Mathf.RoundToInt(currentSelection[currentSelectionSelected].transform.position.x / gridSize) - FindColumnIndex(currentSelection[currentSelectionSelected]);
                 break;
             case "Item":
                 // Items truncate instead of rounding, so a half-column item at x = 2.6 counts as
                 // column 2.
-                newXPosition = (int)(currentSelection[currentSelectionSelected].transform.position.x / GEditor.gridSize);
-                newXPosition -= currentSelection[currentSelectionSelected].GetComponent<Item>().positionInColumns;
+                columnShift = (int)(currentSelection[currentSelectionSelected].transform.position.x / GEditor.gridSize);
+                columnShift -= currentSelection[currentSelectionSelected].GetComponent<Item>().positionInColumns;
                 break;
             default:
                 break;
@@ -699,7 +699,7 @@ public class GEditor : MonoBehaviour {
         SortCurrentSelection();
 
         // The vertical drag of the grabbed object, applied below to the other selected objects.
-        float newYPosition = currentSelection[currentSelectionSelected].transform.position.y - currentSelectedPosition.y;
+        float yShift = currentSelection[currentSelectionSelected].transform.position.y - currentSelectedPosition.y;
         GameObject currentSelectedItem = currentSelection[currentSelectionSelected];
         // The scratch arrays are twice the capacity, so index + shift can pass maxColumns without
         // going out of range. Only the first maxColumns entries are copied back.
@@ -710,7 +710,7 @@ public class GEditor : MonoBehaviour {
         foreach (GameObject go in currentSelection) {
             //correccion del la posicion Y de los otros que no has sido arrastrados
             if (go != currentSelectedItem) {
-                go.transform.position = new Vector3(go.transform.position.x, go.transform.position.y + newYPosition, go.transform.position.z);
+                go.transform.position = new Vector3(go.transform.position.x, go.transform.position.y + yShift, go.transform.position.z);
                 // Keeps the other selected objects between y = 0 and the full camera height (2 *
                 // orthographicSize).
                 if (go.transform.position.y < 0) {
@@ -723,7 +723,7 @@ public class GEditor : MonoBehaviour {
             switch (go.tag) {
                 case "Column":
                     //se calcula el movimiento
-                    n = FindColumnIndex(go) + newXPosition;
+                    n = FindColumnIndex(go) + columnShift;
                     // A target before index 0, or a slot already taken by an earlier selected
                     // column, sends the column to the first free slot instead.
                     if (n < 0 || newColumns[n] != null) {
@@ -739,7 +739,7 @@ public class GEditor : MonoBehaviour {
                     }
                     break;
                 case "Item":
-                    n = go.GetComponent<Item>().positionInColumns + newXPosition;
+                    n = go.GetComponent<Item>().positionInColumns + columnShift;
                     // Items shifted left of the first column are pinned to column 0.
                     if (n < 0) {
                         go.GetComponent<Item>().positionInColumns = 0;
