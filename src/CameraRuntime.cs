@@ -213,16 +213,16 @@ public class CameraRuntime : MonoBehaviour
 		{
 			// Limit assumes columns are spaced 1.04 apart from x = 0, the last at (length - 1) * 1.04;
 			// with 100 columns the camera is capped at 98.24, as where scrolling stops.
-			if(this.transform.position.x > (gameLevelRuntime.columnsLength - 1) * 1.04f - 4.72f)
+			if(this.transform.position.x > (gameLevelRuntime.columnsLength - 1) * GameLevelRuntime.gridSize - 4.72f)
 			{
-				this.transform.position = new Vector3((gameLevelRuntime.columnsLength - 1) * 1.04f - 4.72f, this.transform.position.y, this.transform.position.z);
+				this.transform.position = new Vector3((gameLevelRuntime.columnsLength - 1) * GameLevelRuntime.gridSize - 4.72f, this.transform.position.y, this.transform.position.z);
 			}
 		}
 		else if(editor != null)
 		{
-            if (this.transform.position.x > (editor.columnsLength - 1) * 1.04f - 4.72f)
+            if (this.transform.position.x > (editor.columnsLength - 1) * GEditor.gridSize - 4.72f)
 			{
-                this.transform.position = new Vector3((editor.columnsLength - 1) * 1.04f - 4.72f, this.transform.position.y, this.transform.position.z);
+                this.transform.position = new Vector3((editor.columnsLength - 1) * GEditor.gridSize - 4.72f, this.transform.position.y, this.transform.position.z);
 			}
 		}
 

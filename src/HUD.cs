@@ -35,12 +35,12 @@ public class HUD : MonoBehaviour
         {
             // Bar position is the hero's x over the level length, excluding the last 8 columns at
             // 1.04 spacing; at x 52 with 58 columns the point sits at 500.
-            progressBarPoint.rectTransform.anchoredPosition = new Vector2(PROGRESS_BAR_WIDTH * (HeroScript.self.transform.position.x / ((GameLevelRuntime.self.columnsLength + END_LEVEL_COLUMN) * 1.04f)), 0);
+            progressBarPoint.rectTransform.anchoredPosition = new Vector2(PROGRESS_BAR_WIDTH * (HeroScript.self.transform.position.x / ((GameLevelRuntime.self.columnsLength + END_LEVEL_COLUMN) * GameLevelRuntime.gridSize)), 0);
         }
         // In the editor this runs after the runtime branch and overrides it if both exist.
         if (GEditor.self != null)
         {
-            progressBarPoint.rectTransform.anchoredPosition = new Vector2(PROGRESS_BAR_WIDTH * (HeroScript.self.transform.position.x / ((GEditor.self.columnsLength + END_LEVEL_COLUMN) * 1.04f)), 0);
+            progressBarPoint.rectTransform.anchoredPosition = new Vector2(PROGRESS_BAR_WIDTH * (HeroScript.self.transform.position.x / ((GEditor.self.columnsLength + END_LEVEL_COLUMN) * GEditor.gridSize)), 0);
         }
     }
 
