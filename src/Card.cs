@@ -275,21 +275,21 @@ public class Card
         // Disabled and hidden cards share the grey background; the rest are coloured by rarity.
         if (this.state == Card.State.kDisabled || this.state == Card.State.kHidden)
         {
-            return CardManager.self.tBgGrey as UnityEngine.Sprite;
+            return CardManager.self.tBgGrey;
         }
         switch (this.rarity)
         {
             case Card.Rarity.kCommon:
-                return CardManager.self.tBgGreen as UnityEngine.Sprite;
+                return CardManager.self.tBgGreen;
 
             case Card.Rarity.kRare:
-                return CardManager.self.tBgBlue as UnityEngine.Sprite;
+                return CardManager.self.tBgBlue;
 
             case Card.Rarity.kEpic:
-                return CardManager.self.tBgOrange as UnityEngine.Sprite;
+                return CardManager.self.tBgOrange;
 
             case Card.Rarity.kLegendary:
-                return CardManager.self.tBgPink as UnityEngine.Sprite;
+                return CardManager.self.tBgPink;
         }
         return null;
     }

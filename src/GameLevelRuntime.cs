@@ -651,7 +651,7 @@ public class GameLevelRuntime : MonoBehaviour {
                     // Adds are silently dropped once the preallocated array is full.
                     if (columnsLength < columns.Length)
                     {
-                        columns[columnsLength] = (Instantiate(prefabColumn) as GameObject);
+                        columns[columnsLength] = Instantiate(prefabColumn);
                         columns[columnsLength].transform.SetParent(columnsContainer.transform);
                         // Columns are spaced one gridSize apart in container space, matching
                         // RepositionColumnsAndItems.
@@ -665,7 +665,7 @@ public class GameLevelRuntime : MonoBehaviour {
                 {
                     if (decorationsLength < decorations.Length)
                     {
-                        decorations[decorationsLength] = (Instantiate(prefabDecoration) as GameObject);
+                        decorations[decorationsLength] = Instantiate(prefabDecoration);
                         decorations[decorationsLength].AddComponent<BoxCollider2D>();
                         decorations[decorationsLength].name = "Decoration";
                         decorations[decorationsLength].transform.SetParent(decorationsContainer.transform);
@@ -677,7 +677,7 @@ public class GameLevelRuntime : MonoBehaviour {
                 {
                     if (itemsLength < items.Length)
                     {
-                        items[itemsLength] = (Instantiate(prefabItem) as GameObject);
+                        items[itemsLength] = Instantiate(prefabItem);
                         items[itemsLength].transform.SetParent(itemsContainer.transform);
                         items[itemsLength].transform.localPosition = Vector3.zero;
                         items[itemsLength].name = "Item";
