@@ -384,7 +384,7 @@ public class Card
         {
             this.state_in_game_ = Card.StateInGame.kWorking;
             this.mTimerActive = CardManager.self.GetDurationCurrentLevel(this.type_);
-            this.mTimerCoolDown = CardManager.self.GetCooldownCurrentLevel(this.type_); ;
+            this.mTimerCoolDown = CardManager.self.GetCooldownCurrentLevel(this.type_);
 
             if (GameLevelRuntime.self != null)
                 GameAnalyticsSDK.GameAnalytics.NewDesignEvent("PUActivate:" + this.type.ToString() + ":" + this.level + ":" +

@@ -245,10 +245,8 @@ public class CardManager : MonoBehaviour
 
         int rCurrentLevel = this.cards[rTypeIndex].level;
 
-        int rType = (int) type;
-
         // Indexed by type, not rarity; a type with no duration row gives 0.
-        return upgrade_duration_table_[rType, rCurrentLevel];
+        return upgrade_duration_table_[rTypeIndex, rCurrentLevel];
     }
 
     public float GetDurationNextLevel(Card.Type type)

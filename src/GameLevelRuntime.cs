@@ -530,7 +530,7 @@ public class GameLevelRuntime : MonoBehaviour {
             mCheckPointRetriesMade++;
 
             Debug.Log("Respawn CheckPoint="+mLastCheckpointGotten);
-            string file = data.filename; ;
+            string file = data.filename;
             // Passing true reloads the level for a respawn rather than the fresh load in
             // PlayLevel.
             fileManagerRuntime.LoadLevelRuntime(file, true);
