@@ -541,7 +541,7 @@ public class GameLevelRuntime : MonoBehaviour {
             backgroundContainer.GetComponent<Background>().ChangeBackgroundByName(backgroundName);
 
             hero.transform.position = Vector3.zero;
-            int n1 = 0;
+            int checkPointNumber = 0;
             foreach (GameObject item in items)
             {
                 if (item != null)
@@ -550,7 +550,7 @@ public class GameLevelRuntime : MonoBehaviour {
                     {
                         // mLastCheckpointGotten counts CheckPoint items in array order, matching
                         // how GotCheckPoint numbered them.
-                        if (n1 == mLastCheckpointGotten)
+                        if (checkPointNumber == mLastCheckpointGotten)
                         {
                             hero.transform.position = new Vector3(columns[item.GetComponent<Item>().positionInColumns].transform.position.x + 0.5f,
                                                                     columns[item.GetComponent<Item>().positionInColumns].transform.position.y + 0.81f,
@@ -568,7 +568,7 @@ public class GameLevelRuntime : MonoBehaviour {
                         }
                         else
                         {
-                            ++n1;
+                            ++checkPointNumber;
                         }
                     }
                 }
@@ -599,14 +599,14 @@ public class GameLevelRuntime : MonoBehaviour {
     {
         // GetCurrentFOG must hold one entry per FireOfGod item, in item order, or fogIndex runs
         // past its end.
-        bool[] mFOGData = GameProgress.self.GetCurrentFOG();
+        bool[] savedFires = GameProgress.self.GetCurrentFOG();
 
         int fogIndex = 0;
         for (int c = 0; c < itemsLength; ++c)
         {
             if (items[c].GetComponent<Item>().type == Item.Types.FireOfGod)
             {
-                if (mFOGData[fogIndex])
+                if (savedFires[fogIndex])
                 {
                     items[c].GetComponent<Item>().isTaken = true;
                 }

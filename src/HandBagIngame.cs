@@ -81,18 +81,18 @@ public class HandBagIngame : MonoBehaviour
 		}
 	}
 
-	void SetPowerupSprite( Image go, Sprite sprite )
+	void SetPowerupSprite( Image image, Sprite sprite )
 	{
 		// Skipping identical sprites avoids resetting fill and size every frame.
-		if (go.sprite != sprite)
+		if (image.sprite != sprite)
 		{
 			// Full fill and unit scale are reset before SetNativeSize so the native size is
 			// measured unscaled; the sprite is then shown at half size.
-			go.fillAmount = 1.0f;
-			go.GetComponent<RectTransform>().localScale = Vector3.one;
-			go.sprite = sprite;
-			go.SetNativeSize();
-			go.GetComponent<RectTransform>().localScale = Vector3.one * 0.5f;
+			image.fillAmount = 1.0f;
+			image.GetComponent<RectTransform>().localScale = Vector3.one;
+			image.sprite = sprite;
+			image.SetNativeSize();
+			image.GetComponent<RectTransform>().localScale = Vector3.one * 0.5f;
 		}
 	}
 
