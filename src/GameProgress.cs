@@ -10,7 +10,7 @@ public class GameProgress : MonoBehaviour {
 
 
     public bool isItsFirstTime;
-    private int amxLevel;
+    private int maxLevel;
     public bool eDisableSave;
 
     private int mCurrentLevel;
@@ -385,16 +385,16 @@ public class GameProgress : MonoBehaviour {
 
     #region Set Level
     /// <summary>
-    /// amxLevel only tracks the highest level reached while isItsFirstTime is set.
+    /// maxLevel only tracks the highest level reached while isItsFirstTime is set.
     /// </summary>
     public void SetCurrentLevel(int currentLevel) {
         mCurrentLevel = currentLevel;
-        if(isItsFirstTime && amxLevel < currentLevel) {
-            amxLevel = currentLevel;
+        if(isItsFirstTime && maxLevel < currentLevel) {
+            maxLevel = currentLevel;
         }
     }
     /// <summary>
-    /// Unlike the int overload, this sets the field directly and does not update amxLevel.
+    /// Unlike the int overload, this sets the field directly and does not update maxLevel.
     /// </summary>
     public void SetCurrentLevel(LevelData ld) { mCurrentLevel = ld.indexInArray; }
     /// <summary>
