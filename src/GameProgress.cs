@@ -417,12 +417,12 @@ public class GameProgress : MonoBehaviour {
         if(userWorld.Length > (mCurrentLevel + 1)) userWorld[mCurrentLevel + 1].locked = false;
         // Must be read before the new fires are merged, or the all-fires star could never be
         // counted.
-        bool hadTreeStars = this.userWorld[this.currentLevel].hasAllFogs;
+        bool hadAllFogs = this.userWorld[this.currentLevel].hasAllFogs;
         for(int i = 0; i < userWorld[mCurrentLevel].godfire.Length; i++) {
             if((i < fireOfGod.Length) && (fireOfGod[i]))
                 userWorld[mCurrentLevel].godfire[i] = true;
         }
-        if(!hadTreeStars && userWorld[mCurrentLevel].hasAllFogs) stars++;
+        if(!hadAllFogs && userWorld[mCurrentLevel].hasAllFogs) stars++;
 
         if(HeroScript.self.levelItem != null) {
             if(!userWorld[mCurrentLevel].item) {
