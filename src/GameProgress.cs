@@ -597,7 +597,7 @@ public class GameProgress : MonoBehaviour {
                 for(int i = 0; i < pc_4; i++) {
                     // Only the first 21 cards are kept, but those past 21 are not read, so their
                     // four ints stay in the stream and shift every later field.
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_4[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -636,7 +636,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_5 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_5[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -655,7 +655,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_6 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_6[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -693,7 +693,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_7 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_7[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -740,7 +740,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_8 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_8[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -792,7 +792,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_9 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_9[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -846,7 +846,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_10 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_10[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -898,7 +898,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_11 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_11[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
