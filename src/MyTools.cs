@@ -201,7 +201,7 @@ public class MyTools : MonoBehaviour
 			}
 			else //the go is UI element and i'm not an UI element
 			{
-				RectTransformUtility.ScreenPointToWorldPointInRectangle(originalObject.GetComponent<RectTransform>(), (Vector2)originalObject.transform.position, Camera.main, out position);
+				RectTransformUtility.ScreenPointToWorldPointInRectangle(originalObject.GetComponent<RectTransform>(), originalObject.transform.position, Camera.main, out position);
 			}
 		}
 		else

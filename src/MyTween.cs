@@ -108,12 +108,12 @@ public class MyTween : MonoBehaviour
                 timer += Time.deltaTime;
                 // The interpolated value is written to whatever property parameterName named, and
                 // the start value was read from that same property.
-                property.SetValue(aS, ((float)(endValuef - startValuef)) * (timer / duration) + startValuef, null);
+                property.SetValue(aS, (endValuef - startValuef) * (timer / duration) + startValuef, null);
                 break;
             case State.AudioMixerVolumeTo:
                 timer += Time.deltaTime;
                 // head holds the mixer parameter name in this mode, not a text prefix.
-                am.SetFloat(head, (((float)(endValuef - startValuef)) * (timer / duration)) + startValuef);
+                am.SetFloat(head, ((endValuef - startValuef) * (timer / duration)) + startValuef);
                 break;
         }
 
