@@ -177,8 +177,7 @@ public class GameUpdater : MonoBehaviour
 	private LuckymanJsonFile GetLatestJson()
 	{
 		var localDataBase = Resources.Load("game_database") as TextAsset;
-		LuckymanJsonFile localJson = new LuckymanJsonFile();
-		localJson = JsonConvert.DeserializeObject<LuckymanJsonFile>(localDataBase.text);
+		LuckymanJsonFile localJson = JsonConvert.DeserializeObject<LuckymanJsonFile>(localDataBase.text);
 
 
 		if (File.Exists(DOWNLOADED_DATABASE_PATH) && File.Exists(LUCKYMAN_EXPANSION_PATH + "/version")) 
@@ -191,8 +190,7 @@ public class GameUpdater : MonoBehaviour
 				decriptJson = new StreamReader(output).ReadToEnd();
 			}
 
-			LuckymanJsonFile downloadedJson = new LuckymanJsonFile();
-			downloadedJson = JsonConvert.DeserializeObject<LuckymanJsonFile>(decriptJson);
+			LuckymanJsonFile downloadedJson = JsonConvert.DeserializeObject<LuckymanJsonFile>(decriptJson);
 
 			Debug.Log("[GameUpdater] Localv=" + localJson.version + " downloaded=" + downloadedJson.version);
 
