@@ -10,7 +10,7 @@ public class GameProgress : MonoBehaviour {
 
 
     public bool isItsFirstTime;
-    private int amxLevel;
+    private int maxLevel;
     public bool eDisableSave;
 
     private int mCurrentLevel;
@@ -385,16 +385,16 @@ public class GameProgress : MonoBehaviour {
 
     #region Set Level
     /// <summary>
-    /// amxLevel only tracks the highest level reached while isItsFirstTime is set.
+    /// maxLevel only tracks the highest level reached while isItsFirstTime is set.
     /// </summary>
     public void SetCurrentLevel(int currentLevel) {
         mCurrentLevel = currentLevel;
-        if(isItsFirstTime && amxLevel < currentLevel) {
-            amxLevel = currentLevel;
+        if(isItsFirstTime && maxLevel < currentLevel) {
+            maxLevel = currentLevel;
         }
     }
     /// <summary>
-    /// Unlike the int overload, this sets the field directly and does not update amxLevel.
+    /// Unlike the int overload, this sets the field directly and does not update maxLevel.
     /// </summary>
     public void SetCurrentLevel(LevelData ld) { mCurrentLevel = ld.indexInArray; }
     /// <summary>
@@ -417,12 +417,12 @@ public class GameProgress : MonoBehaviour {
         if(userWorld.Length > (mCurrentLevel + 1)) userWorld[mCurrentLevel + 1].locked = false;
         // Must be read before the new fires are merged, or the all-fires star could never be
         // counted.
-        bool hadTreeStars = this.userWorld[this.currentLevel].hasAllFogs;
+        bool hadAllFogs = this.userWorld[this.currentLevel].hasAllFogs;
         for(int i = 0; i < userWorld[mCurrentLevel].godfire.Length; i++) {
             if((i < fireOfGod.Length) && (fireOfGod[i]))
                 userWorld[mCurrentLevel].godfire[i] = true;
         }
-        if(!hadTreeStars && userWorld[mCurrentLevel].hasAllFogs) stars++;
+        if(!hadAllFogs && userWorld[mCurrentLevel].hasAllFogs) stars++;
 
         if(HeroScript.self.levelItem != null) {
             if(!userWorld[mCurrentLevel].item) {
@@ -597,7 +597,7 @@ public class GameProgress : MonoBehaviour {
                 for(int i = 0; i < pc_4; i++) {
                     // Only the first 21 cards are kept, but those past 21 are not read, so their
                     // four ints stay in the stream and shift every later field.
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_4[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -636,7 +636,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_5 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_5[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -655,7 +655,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_6 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_6[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -693,7 +693,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_7 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_7[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -740,7 +740,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_8 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_8[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -792,7 +792,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_9 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_9[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -846,7 +846,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_10 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_10[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
@@ -898,7 +898,7 @@ public class GameProgress : MonoBehaviour {
                 Card[] cards_11 = CardManager.self.cards;
                 pc_5 = reader.ReadInt32();
                 for(int i = 0; i < pc_5; i++) {
-                    if(i < 21) {
+                    if(i < (int)Card.Type.kMaxType) {
                         cards_11[i] = new Card((Card.Type)reader.ReadInt32(),
                                 (Card.State)reader.ReadInt32(),
                                 reader.ReadInt32(),
