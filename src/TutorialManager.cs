@@ -898,7 +898,7 @@ public class TutorialManager : MonoBehaviour {
 				HeroStop ();
 				FadeOut (0.75f);
 				ShowHandDragging ();
-				MustDraggkOnSlot ();
+				MustDragOnSlot ();
 				break;
 			case 3:
 				FadeIn ();
@@ -1039,7 +1039,7 @@ public class TutorialManager : MonoBehaviour {
 		mWaitForClickOnColumn = index;
 	}
 
-	void MustDraggkOnSlot()
+	void MustDragOnSlot()
 	{
 		state = StateInTuto.kWaitDragOnSlot;
 	}
