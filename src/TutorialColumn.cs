@@ -8,8 +8,8 @@ using UnityEngine.Analytics;
 /// </summary>
 public class TutorialColumn : Column
 {
-    private const float kArrowBackgroundZ = 5.0f;
-    private const float kArrowForegroundZ = 2.0f;
+    private const float kArrowForegroundZ = 5.0f;
+    private const float kArrowBackgroundZ = 2.0f;
     public Sprite textureUp;
     public Sprite textureDown;
 
@@ -425,7 +425,7 @@ public class TutorialColumn : Column
         transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, -4.0f);
 
         RectTransform t1 = gTutorialArrow.GetComponent<RectTransform>();
-        t1.position = new Vector3(t1.position.x, t1.position.y, transform.position.z - kArrowBackgroundZ);
+        t1.position = new Vector3(t1.position.x, t1.position.y, transform.position.z - kArrowForegroundZ);
     }
 
     public override void MoveToBackground()
@@ -433,7 +433,7 @@ public class TutorialColumn : Column
         transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, z_in_tutorial_);
 
         RectTransform t1 = gTutorialArrow.GetComponent<RectTransform>();
-        t1.position = new Vector3(t1.position.x, t1.position.y, transform.position.z - kArrowForegroundZ);
+        t1.position = new Vector3(t1.position.x, t1.position.y, transform.position.z - kArrowBackgroundZ);
 
     }
 }
