@@ -164,13 +164,13 @@ public class TutorialColumn : Column
 
             if (isChainActive || isArrowActive)
             {
-                RectTransform t1 = gTutorialChain.GetComponent<RectTransform>();
+                RectTransform chainRect = gTutorialChain.GetComponent<RectTransform>();
                 // Chain length is the distance to the neighbour with 1.04 taken as the horizontal
                 // gap; for a height gap of 1.04 it gives about 1.47.
-                t1.sizeDelta = new Vector2(Mathf.Sqrt(Mathf.Pow(1.04f, 2.0f) + Mathf.Pow(level.columns[columnNumber].transform.position.y - level.columns[columnNumber - 1].transform.position.y, 2.0f)), t1.sizeDelta.y);
+                chainRect.sizeDelta = new Vector2(Mathf.Sqrt(Mathf.Pow(1.04f, 2.0f) + Mathf.Pow(level.columns[columnNumber].transform.position.y - level.columns[columnNumber - 1].transform.position.y, 2.0f)), chainRect.sizeDelta.y);
                 // Asin of the height gap over that length gives the tilt; with equal heights the
                 // chain lies flat.
-                t1.localRotation = Quaternion.Euler(0.0f, 0.0f, Mathf.Asin((level.columns[columnNumber].transform.position.y - level.columns[columnNumber - 1].transform.position.y) / t1.sizeDelta.x) * 180.0f / Mathf.PI);
+                chainRect.localRotation = Quaternion.Euler(0.0f, 0.0f, Mathf.Asin((level.columns[columnNumber].transform.position.y - level.columns[columnNumber - 1].transform.position.y) / chainRect.sizeDelta.x) * 180.0f / Mathf.PI);
 
                 if (isArrowActive)
                 {
@@ -181,18 +181,18 @@ public class TutorialColumn : Column
                     {
                         arrowTimer--;
                     }
-                    RectTransform t2 = gTutorialArrow.GetComponent<RectTransform>();
+                    RectTransform arrowRect = gTutorialArrow.GetComponent<RectTransform>();
                     // Keeps the arrow at least 0.8 long; when it clamps, the width is left
                     // unchanged for that frame.
-                    if (t1.sizeDelta.x * arrowTimer < 0.8f)
+                    if (chainRect.sizeDelta.x * arrowTimer < 0.8f)
                     {
-                        arrowTimer = 0.8f / t1.sizeDelta.x;
+                        arrowTimer = 0.8f / chainRect.sizeDelta.x;
                     }
                     else
                     {
-                        t2.sizeDelta = new Vector2(t1.sizeDelta.x * arrowTimer, t2.sizeDelta.y);
+                        arrowRect.sizeDelta = new Vector2(chainRect.sizeDelta.x * arrowTimer, arrowRect.sizeDelta.y);
                     }
-                    t2.localRotation = t1.localRotation;
+                    arrowRect.localRotation = chainRect.localRotation;
                 }
             }
         }
@@ -424,16 +424,16 @@ public class TutorialColumn : Column
 
         transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, -4.0f);
 
-        RectTransform t1 = gTutorialArrow.GetComponent<RectTransform>();
-        t1.position = new Vector3(t1.position.x, t1.position.y, transform.position.z - kArrowForegroundZ);
+        RectTransform arrowRect = gTutorialArrow.GetComponent<RectTransform>();
+        arrowRect.position = new Vector3(arrowRect.position.x, arrowRect.position.y, transform.position.z - kArrowForegroundZ);
     }
 
     public override void MoveToBackground()
     {
         transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, z_in_tutorial_);
 
-        RectTransform t1 = gTutorialArrow.GetComponent<RectTransform>();
-        t1.position = new Vector3(t1.position.x, t1.position.y, transform.position.z - kArrowBackgroundZ);
+        RectTransform arrowRect = gTutorialArrow.GetComponent<RectTransform>();
+        arrowRect.position = new Vector3(arrowRect.position.x, arrowRect.position.y, transform.position.z - kArrowBackgroundZ);
 
     }
 }
