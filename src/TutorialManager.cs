@@ -1090,11 +1090,11 @@ public class TutorialManager : MonoBehaviour {
 		gTutorialHand.GetComponent<RectTransform> ().position = Camera.main.WorldToScreenPoint (GameLevelRuntime.self.columns[columnIndex].transform.position);
 		gTutorialHand.GetComponent<RectTransform>().anchoredPosition += new Vector2(60, 30);
 		gTutorialHand.SetActive(true);
-		foreach(Transform transform in gTutorialHand.transform)
+		foreach(Transform child in gTutorialHand.transform)
 		{
-			if(transform.name == "Animation")
+			if(child.name == "Animation")
 			{
-				transform.GetComponent<Animator>().Play("TutorialHand", 0, 0);
+				child.GetComponent<Animator>().Play("TutorialHand", 0, 0);
 			}
 		}
 	}
@@ -1104,11 +1104,11 @@ public class TutorialManager : MonoBehaviour {
 		// A fixed screen point for the drag gesture, not tied to any column.
 		gTutorialHand.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 330);
 		gTutorialHand.SetActive(true);
-		foreach(Transform transform in gTutorialHand.transform)
+		foreach(Transform child in gTutorialHand.transform)
 		{
-			if(transform.name == "Animation")
+			if(child.name == "Animation")
 			{
-				transform.GetComponent<Animator>().Play("TutorialHandPowerUp", 0, 0);
+				child.GetComponent<Animator>().Play("TutorialHandPowerUp", 0, 0);
 			}
 		}
 	}
