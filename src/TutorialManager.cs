@@ -683,7 +683,7 @@ public class TutorialManager : MonoBehaviour {
 				FadeOut (0.6f);
 				// Created for this lesson only and parented to the level's columns. OnExitLevel
 				// destroys it.
-				mCeilColumns = (GameObject)Instantiate(pCeilColums);
+				mCeilColumns = Instantiate(pCeilColums);
 				mCeilColumns.transform.parent = GameLevelRuntime.self.columnsContainer.transform;
 				WaitScrollMoveTo (17, 10);
 				break;
