@@ -1533,7 +1533,7 @@ public class TutorialManager : MonoBehaviour {
 		DisableGadgets ();
 		HideTextBox ();
 		gTutorialHand.SetActive (false);
-		mTutorialIndex = -1;
+		mTutorialIndex = kTutorial_None;
 		mTutorialStep = -1;
 		CancelInvoke ("EndWaitTime");
 		state = StateInTuto.kNone;
