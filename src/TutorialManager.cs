@@ -96,7 +96,7 @@ public class TutorialManager : MonoBehaviour {
 	private int mTutorialIndex;
 	private int mTutorialStep;
 	private StateInTuto state;
-	private int mWaitForClickOnColumn;
+	private int mWaitForColumnIndex;
 	private float mWaitForColumnHeight;
 	public GameObject gFloatingText;
 	private bool floating_text_enabled_;
@@ -185,7 +185,7 @@ public class TutorialManager : MonoBehaviour {
 		state = StateInTuto.kNone;
 		EnableFloatingText(false);
 		DisableInputOnColumn();
-		mWaitForClickOnColumn = 0;
+		mWaitForColumnIndex = 0;
 		mTutorialIndex = kTutorial_0;
 		mTutorialStep = 0;
 		drag_on_slot_ = false;
@@ -216,19 +216,19 @@ public class TutorialManager : MonoBehaviour {
 		switch(state)
 		{
 		case StateInTuto.kWaitForColumnHeightGreater:
-			if (GameLevelRuntime.self.columns[mWaitForClickOnColumn].transform.position.y >= mWaitForColumnHeight) {
+			if (GameLevelRuntime.self.columns[mWaitForColumnIndex].transform.position.y >= mWaitForColumnHeight) {
 				isOnCondition = true;
 			}
 			break;
 		case StateInTuto.kWaitForColumnHeightLesser:
-			if (GameLevelRuntime.self.columns[mWaitForClickOnColumn].transform.position.y <= mWaitForColumnHeight) {
+			if (GameLevelRuntime.self.columns[mWaitForColumnIndex].transform.position.y <= mWaitForColumnHeight) {
 				isOnCondition = true;
 			}
 			break;
 		case StateInTuto.kWaitLuckyOnColumn:
 			// The hero counts as on the column once it is 0.52 past the column's x, which is half
 			// the 1.04 spacing.
-			if (HeroScript.self.transform.position.x >= GameLevelRuntime.self.columns[mWaitForClickOnColumn].transform.position.x + 0.52f)
+			if (HeroScript.self.transform.position.x >= GameLevelRuntime.self.columns[mWaitForColumnIndex].transform.position.x + 0.52f)
 			{
 				isOnCondition = true;
 			}
@@ -1036,7 +1036,7 @@ public class TutorialManager : MonoBehaviour {
 	private void MustClickOnColumn (int index)
 	{
 		state = StateInTuto.kWaitClickOnColumn;
-		mWaitForClickOnColumn = index;
+		mWaitForColumnIndex = index;
 	}
 
 	void MustDragOnSlot()
@@ -1058,7 +1058,7 @@ public class TutorialManager : MonoBehaviour {
 	private void WaitLuckyOnColumn(int columnIndex)
 	{
 		state = StateInTuto.kWaitLuckyOnColumn;
-		mWaitForClickOnColumn = columnIndex;
+		mWaitForColumnIndex = columnIndex;
 	}
 
 	private void EndWaitTime ()
@@ -1250,7 +1250,7 @@ public class TutorialManager : MonoBehaviour {
 			// While a specific column is awaited, only that column moves and advances the lesson.
 			// Taps on other columns are ignored.
 			if (state == StateInTuto.kWaitClickOnColumn) {
-				if (ind == mWaitForClickOnColumn) {
+				if (ind == mWaitForColumnIndex) {
 					ColumnMove(ind);
 					state = StateInTuto.kNone;
 					next_step = true;
@@ -1359,7 +1359,7 @@ public class TutorialManager : MonoBehaviour {
 	// ############################################################################
 	void WaitForColumnHeight (int columnIndex, float height)
 	{
-		mWaitForClickOnColumn = columnIndex;
+		mWaitForColumnIndex = columnIndex;
 		mWaitForColumnHeight = height;
 		if (GameLevelRuntime.self.columns[columnIndex].transform.position.y < height) {
 			state = StateInTuto.kWaitForColumnHeightGreater;
