@@ -96,7 +96,7 @@ public class TutorialManager : MonoBehaviour {
 	private int mTutorialIndex;
 	private int mTutorialStep;
 	private StateInTuto state;
-	private int mWaitForClickOnColumn;
+	private int mWaitForColumnIndex;
 	private float mWaitForColumnHeight;
 	public GameObject gFloatingText;
 	private bool floating_text_enabled_;
@@ -185,7 +185,7 @@ public class TutorialManager : MonoBehaviour {
 		state = StateInTuto.kNone;
 		EnableFloatingText(false);
 		DisableInputOnColumn();
-		mWaitForClickOnColumn = 0;
+		mWaitForColumnIndex = 0;
 		mTutorialIndex = kTutorial_0;
 		mTutorialStep = 0;
 		drag_on_slot_ = false;
@@ -216,19 +216,19 @@ public class TutorialManager : MonoBehaviour {
 		switch(state)
 		{
 		case StateInTuto.kWaitForColumnHeightGreater:
-			if (GameLevelRuntime.self.columns[mWaitForClickOnColumn].transform.position.y >= mWaitForColumnHeight) {
+			if (GameLevelRuntime.self.columns[mWaitForColumnIndex].transform.position.y >= mWaitForColumnHeight) {
 				isOnCondition = true;
 			}
 			break;
 		case StateInTuto.kWaitForColumnHeightLesser:
-			if (GameLevelRuntime.self.columns[mWaitForClickOnColumn].transform.position.y <= mWaitForColumnHeight) {
+			if (GameLevelRuntime.self.columns[mWaitForColumnIndex].transform.position.y <= mWaitForColumnHeight) {
 				isOnCondition = true;
 			}
 			break;
 		case StateInTuto.kWaitLuckyOnColumn:
 			// The hero counts as on the column once it is 0.52 past the column's x, which is half
 			// the 1.04 spacing.
-			if (HeroScript.self.transform.position.x >= GameLevelRuntime.self.columns[mWaitForClickOnColumn].transform.position.x + 0.52f)
+			if (HeroScript.self.transform.position.x >= GameLevelRuntime.self.columns[mWaitForColumnIndex].transform.position.x + 0.52f)
 			{
 				isOnCondition = true;
 			}
@@ -683,7 +683,7 @@ public class TutorialManager : MonoBehaviour {
 				FadeOut (0.6f);
 				// Created for this lesson only and parented to the level's columns. OnExitLevel
 				// destroys it.
-				mCeilColumns = (GameObject)Instantiate(pCeilColums);
+				mCeilColumns = Instantiate(pCeilColums);
 				mCeilColumns.transform.parent = GameLevelRuntime.self.columnsContainer.transform;
 				WaitScrollMoveTo (17, 10);
 				break;
@@ -898,7 +898,7 @@ public class TutorialManager : MonoBehaviour {
 				HeroStop ();
 				FadeOut (0.75f);
 				ShowHandDragging ();
-				MustDraggkOnSlot ();
+				MustDragOnSlot ();
 				break;
 			case 3:
 				FadeIn ();
@@ -1036,10 +1036,10 @@ public class TutorialManager : MonoBehaviour {
 	private void MustClickOnColumn (int index)
 	{
 		state = StateInTuto.kWaitClickOnColumn;
-		mWaitForClickOnColumn = index;
+		mWaitForColumnIndex = index;
 	}
 
-	void MustDraggkOnSlot()
+	void MustDragOnSlot()
 	{
 		state = StateInTuto.kWaitDragOnSlot;
 	}
@@ -1058,7 +1058,7 @@ public class TutorialManager : MonoBehaviour {
 	private void WaitLuckyOnColumn(int columnIndex)
 	{
 		state = StateInTuto.kWaitLuckyOnColumn;
-		mWaitForClickOnColumn = columnIndex;
+		mWaitForColumnIndex = columnIndex;
 	}
 
 	private void EndWaitTime ()
@@ -1090,11 +1090,11 @@ public class TutorialManager : MonoBehaviour {
 		gTutorialHand.GetComponent<RectTransform> ().position = Camera.main.WorldToScreenPoint (GameLevelRuntime.self.columns[columnIndex].transform.position);
 		gTutorialHand.GetComponent<RectTransform>().anchoredPosition += new Vector2(60, 30);
 		gTutorialHand.SetActive(true);
-		foreach(Transform transform in gTutorialHand.transform)
+		foreach(Transform child in gTutorialHand.transform)
 		{
-			if(transform.name == "Animation")
+			if(child.name == "Animation")
 			{
-				transform.GetComponent<Animator>().Play("TutorialHand", 0, 0);
+				child.GetComponent<Animator>().Play("TutorialHand", 0, 0);
 			}
 		}
 	}
@@ -1104,11 +1104,11 @@ public class TutorialManager : MonoBehaviour {
 		// A fixed screen point for the drag gesture, not tied to any column.
 		gTutorialHand.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 330);
 		gTutorialHand.SetActive(true);
-		foreach(Transform transform in gTutorialHand.transform)
+		foreach(Transform child in gTutorialHand.transform)
 		{
-			if(transform.name == "Animation")
+			if(child.name == "Animation")
 			{
-				transform.GetComponent<Animator>().Play("TutorialHandPowerUp", 0, 0);
+				child.GetComponent<Animator>().Play("TutorialHandPowerUp", 0, 0);
 			}
 		}
 	}
@@ -1250,7 +1250,7 @@ public class TutorialManager : MonoBehaviour {
 			// While a specific column is awaited, only that column moves and advances the lesson.
 			// Taps on other columns are ignored.
 			if (state == StateInTuto.kWaitClickOnColumn) {
-				if (ind == mWaitForClickOnColumn) {
+				if (ind == mWaitForColumnIndex) {
 					ColumnMove(ind);
 					state = StateInTuto.kNone;
 					next_step = true;
@@ -1359,7 +1359,7 @@ public class TutorialManager : MonoBehaviour {
 	// ############################################################################
 	void WaitForColumnHeight (int columnIndex, float height)
 	{
-		mWaitForClickOnColumn = columnIndex;
+		mWaitForColumnIndex = columnIndex;
 		mWaitForColumnHeight = height;
 		if (GameLevelRuntime.self.columns[columnIndex].transform.position.y < height) {
 			state = StateInTuto.kWaitForColumnHeightGreater;
@@ -1533,7 +1533,7 @@ public class TutorialManager : MonoBehaviour {
 		DisableGadgets ();
 		HideTextBox ();
 		gTutorialHand.SetActive (false);
-		mTutorialIndex = -1;
+		mTutorialIndex = kTutorial_None;
 		mTutorialStep = -1;
 		CancelInvoke ("EndWaitTime");
 		state = StateInTuto.kNone;
