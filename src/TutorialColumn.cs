@@ -167,7 +167,7 @@ public class TutorialColumn : Column
                 RectTransform chainRect = gTutorialChain.GetComponent<RectTransform>();
                 // Chain length is the distance to the neighbour with 1.04 taken as the horizontal
                 // gap; for a height gap of 1.04 it gives about 1.47.
-                chainRect.sizeDelta = new Vector2(Mathf.Sqrt(Mathf.Pow(1.04f, 2.0f) + Mathf.Pow(level.columns[columnNumber].transform.position.y - level.columns[columnNumber - 1].transform.position.y, 2.0f)), chainRect.sizeDelta.y);
+                chainRect.sizeDelta = new Vector2(Mathf.Sqrt(Mathf.Pow(GameLevelRuntime.gridSize, 2.0f) + Mathf.Pow(level.columns[columnNumber].transform.position.y - level.columns[columnNumber - 1].transform.position.y, 2.0f)), chainRect.sizeDelta.y);
                 // Asin of the height gap over that length gives the tilt; with equal heights the
                 // chain lies flat.
                 chainRect.localRotation = Quaternion.Euler(0.0f, 0.0f, Mathf.Asin((level.columns[columnNumber].transform.position.y - level.columns[columnNumber - 1].transform.position.y) / chainRect.sizeDelta.x) * 180.0f / Mathf.PI);

@@ -255,7 +255,7 @@ public class TutorialManager : MonoBehaviour {
 			// The target is absolute camera x, scroll_column_index_ times 1.04. For example,
 			// column 6 gives 6.24. On arrival the camera speed saved by WaitScrollMoveTo is
 			// restored.
-			if(CameraRuntime.self.transform.position.x >= (scroll_column_index_ * 1.04f))
+			if(CameraRuntime.self.transform.position.x >= (scroll_column_index_ * GameLevelRuntime.gridSize))
 			{
 				scroll_column_index_ = 0;
 				CameraRuntime.self.velocity = camera_vel_x_;
@@ -265,7 +265,7 @@ public class TutorialManager : MonoBehaviour {
 			}
 			break;
 		case StateInTuto.kWaitScrollToLeft:
-			if(CameraRuntime.self.transform.position.x <= (scroll_column_index_ * 1.04f))
+			if(CameraRuntime.self.transform.position.x <= (scroll_column_index_ * GameLevelRuntime.gridSize))
 			{
 				scroll_column_index_ = 0;
 				CameraRuntime.self.velocity = camera_vel_x_;
@@ -1125,7 +1125,7 @@ public class TutorialManager : MonoBehaviour {
 	private void MoveCameraTo (int columns)
 	{
 		Vector3 cp = initial_camera_position_;
-		Camera.main.transform.position = new Vector3(cp.x + columns * 1.04f, 
+		Camera.main.transform.position = new Vector3(cp.x + columns * GameLevelRuntime.gridSize, 
 		                                             cp.y,
 		                                             cp.z);
 	}

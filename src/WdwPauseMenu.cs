@@ -28,7 +28,7 @@ public class WdwPauseMenu : MonoBehaviour {
         }
         else
         {
-            gBtnResume.GetComponent<Button>().interactable = true;
+            gBtnResume.interactable = true;
         }
 
         // Slot 0 means the level is completed and slot 2 means the level item is saved or picked
